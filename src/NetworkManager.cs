@@ -276,13 +276,18 @@ public class NetworkManager : Photon.MonoBehaviour
     }
 
     /// <summary>
+    /// Direccion que se abre para comprobar el acceso a internet
+    /// </summary>
+    public string direccionComprobacion = "http://www.google.com";
+
+    /// <summary>
     /// Probes internet access by opening an HTTP stream. The call blocks until it answers or fails,
     /// and any exception counts as no access.
     /// </summary>
     public  bool CheckInternetAcces() {
         try {
             System.Net.WebClient client = new System.Net.WebClient();
-            System.IO.Stream stream = client.OpenRead("http://www.google.com");
+            System.IO.Stream stream = client.OpenRead(direccionComprobacion);
             stream.Close();
             return true;
         }

@@ -4,7 +4,6 @@ using System;
 using System.IO;
 using System.Collections.Generic;
 using System.Linq;
-using Photon;
 public class TratamientoDeDatos : MonoBehaviour
 {
 
