@@ -45,8 +45,8 @@ public class CargarRobots : MonoBehaviour
 	/// Loads the three robot files into slots 1, 2 and 3. A missing file throws from StreamReader.
 	/// </summary>
 	void Start () {
-		LeerLocalDataRobot ("Donk", 1);
-		LeerLocalDataRobot ("Crasher", 2);
+		LeerLocalDataRobot ("Crasher", 1);
+		LeerLocalDataRobot ("Donk", 2);
 		LeerLocalDataRobot ("Lighter", 3);
 	}
 

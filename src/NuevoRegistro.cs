@@ -27,6 +27,7 @@ public class NuevoRegistro : MonoBehaviour {
         GameManager.Instance.tratamientosDB.id = string.Empty;
         if (registrado)
         {
+            GameManager.Instance.tratamientosDB.nombreRobot = string.Empty;
             GameManager.Instance.tratamientosDB.EncontrarIdRegistrada(usuario);
         }
 
@@ -92,7 +93,7 @@ public class NuevoRegistro : MonoBehaviour {
     {
         GameManager.Instance.tratamientosDB.userName = nombreCorporacion.text;
         GameManager.Instance.infoUsuario.usuario.nick = nombreCorporacion.text;
-        GameManager.Instance.infoUsuario.robot.skinId = idR;
+        GameManager.Instance.infoUsuario.robot.skinId = idR - 1;
         // The name is "RX" plus a float in [0, 5], for example "RX3.271".
         GameManager.Instance.infoUsuario.robot.nombreRobot = ("RX"+(Random.Range(0f, 5f)).ToString());
         

@@ -227,12 +227,12 @@ public class TratamientoDeDatos : MonoBehaviour
         UsuarioObjeto["Ganadas"] = 0;
         UsuarioObjeto["Perdidas"] = 0;
         UsuarioObjeto["GanadasPro"] = 0;
-        UsuarioObjeto["Skin"] = 0;
+        UsuarioObjeto["Skin"] = botId - 1;
         UsuarioObjeto.SaveAsync();
         busqueda = true;
         buscar = user;
         userName = user;
-        mail = "Nada";
+        mail = string.Empty;
         ban = false;
         monedasUsadas = 0;
         monedasActuales = 300;
@@ -242,9 +242,9 @@ public class TratamientoDeDatos : MonoBehaviour
         vidaActualP1 = stat1DefensaR;
         vidaActualP2 = stat2DefensaR;
         vidaActualP3 = stat3DefensaR;
-        vidaActualP1 = stat1DefensaR;
-        vidaActualP2 = stat2DefensaR;
-        vidaActualP3 = stat3DefensaR;
+        vidaTotalP1 = stat1DefensaR;
+        vidaTotalP2 = stat2DefensaR;
+        vidaTotalP3 = stat3DefensaR;
         stat1Ataque = stat1AtaqueR;
         stat2Ataque = stat2AtaqueR;
         stat3Ataque = stat3AtaqueR;
@@ -254,7 +254,7 @@ public class TratamientoDeDatos : MonoBehaviour
         ganadas = 0;
         perdidas = 0;
         ganadasPro = 0;
-        skinId = robotId;
+        skinId = robotId - 1;
 
     }
     protected void RecargaDeSeguridad()
@@ -486,8 +486,8 @@ public class TratamientoDeDatos : MonoBehaviour
             stat2AtaqueR = robot.Get<float>("Stat2Ataque");
             stat3AtaqueR = robot.Get<float>("Stat3Ataque");
             stat1DefensaR = robot.Get<float>("Stat1Defensa");
-            stat2DefensaR = robot.Get<float>("Stat1Defensa");
-            stat3DefensaR = robot.Get<float>("Stat1Defensa");
+            stat2DefensaR = robot.Get<float>("Stat2Defensa");
+            stat3DefensaR = robot.Get<float>("Stat3Defensa");
         });
     }
 
@@ -536,8 +536,8 @@ public class TratamientoDeDatos : MonoBehaviour
             stat2AtaqueRP = robot.Get<float>("Stat2Ataque");
             stat3AtaqueRP = robot.Get<float>("Stat3Ataque");
             stat1DefensaRP = robot.Get<float>("Stat1Defensa");
-            stat2DefensaRP = robot.Get<float>("Stat1Defensa");
-            stat3DefensaRP = robot.Get<float>("Stat1Defensa");
+            stat2DefensaRP = robot.Get<float>("Stat2Defensa");
+            stat3DefensaRP = robot.Get<float>("Stat3Defensa");
             Debug.Log(nameP);
             if(nameP != string.Empty)          
             {
@@ -564,6 +564,9 @@ public class TratamientoDeDatos : MonoBehaviour
     }
     public void LeerLocalDataRobot(string nombreRobot)
     {
+        ValorRobot.Clear();
+        NombreDelValorRobot.Clear();
+        localDataRobot.Clear();
         using (StreamReader sr = new StreamReader(GameManager.Instance.LocalPath + "/" + nombreRobot + ".txt"))
         {
             string leerTodo = sr.ReadToEnd();

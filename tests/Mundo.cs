@@ -63,3 +63,29 @@ public abstract class Mundo : IDisposable
             "[*stat1Ataque*:\"12\"],\n[*stat2Ataque*:\"15\"],\n[*stat3Ataque*:\"10\"],\n[*stat1Defensa*:\"40\"],\n[*stat2Defensa*:\"35\"],\n[*stat3Defensa*:\"45\"],\n},\n");
     }
 }
+
+public static class Pantallas
+{
+    static T Objeto<T>(string nombre = null) where T : Component => new GameObject(nombre ?? typeof(T).Name).AddComponent<T>();
+
+    /// <summary>The Upgrades screen as its scene holds it: the shop tagged managerup with its references.</summary>
+    public static UpgradesManager Tienda()
+    {
+        var go = new GameObject("Tienda") { tag = "managerup" };
+        go.SetActive(false);
+        var u = go.AddComponent<UpgradesManager>();
+        u.costeMejoraAtaque = 50; u.costeMejoraVida = 40; u.costeCuracion = 10;
+        u.robot1 = new GameObject("robot1"); u.robot2 = new GameObject("robot2"); u.robot3 = new GameObject("robot3");
+        u.shopPopup = new GameObject("shopPopup"); u.shopPopup.SetActive(false);
+        u.dineroActualText = Objeto<Text>(); u.nombreCorp = Objeto<Text>(); u.nombreRobot = Objeto<Text>();
+        u.ataqueParte1Text = Objeto<Text>(); u.ataqueParte2Text = Objeto<Text>(); u.ataqueParte3Text = Objeto<Text>();
+        u.defensaParte1Text = Objeto<Text>(); u.defensaParte2Text = Objeto<Text>(); u.defensaParte3Text = Objeto<Text>();
+        u.curarParte1 = Objeto<Button>(); u.curarParte2 = Objeto<Button>(); u.curarParte3 = Objeto<Button>();
+        u.subirVidaParte1 = Objeto<Button>(); u.subirVidaParte2 = Objeto<Button>(); u.subirVidaParte3 = Objeto<Button>();
+        u.vidaParte1Image = Objeto<Image>(); u.vidaParte2Image = Objeto<Image>(); u.vidaParte3Image = Objeto<Image>();
+        u.combateEntrenamiento = Objeto<Toggle>();
+        u.combateScriptable = GameManager.Instance.infocombate;
+        go.SetActive(true);
+        return u;
+    }
+}

@@ -1,0 +1,156 @@
+using System;
+using System.IO;
+using System.Linq;
+using Parse;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+// Jobs that keep data on Parse Server: robot catalogue, new game, demo account, startup, saving.
+public class ParseTests : Mundo
+{
+    string Leer(string fichero)
+    {
+        try { return File.ReadAllText(Path.Combine(carpeta, fichero)); } catch (IOException) { return ""; }
+    }
+
+    void DescargarRobots()
+    {
+        Objeto<PreCarga>();
+        Esperar(() => new[] { "Donk", "Crasher", "Lighter" }.All(r => Leer(r + ".txt").EndsWith("},\n")));
+    }
+
+    static ParseObject Fila(string clase, string id) => ParseObject.GetQuery(clase).GetAsync(id).Result;
+
+    [Fact]
+    public void PreCarga_DescargaLosTresRobotsConSusEstadisticas()
+    {
+        CrearGameManager();
+        DescargarRobots();
+        string donk = Leer("Donk.txt"), lighter = Leer("Lighter.txt");
+        Assert.Contains("[*idRobot*:\"cxySbqAXzs\"]", donk);
+        Assert.Contains("[*stat2Ataque*:\"15\"]", donk);
+        Assert.Contains("[*stat1Defensa*:\"40\"]", donk);
+        Assert.Contains("[*stat2Defensa*:\"35\"]", donk);
+        Assert.Contains("[*stat3Defensa*:\"45\"]", donk);
+        Assert.Contains("[*stat3Defensa*:\"34\"]", lighter);
+        Assert.Contains("[*Nombre*:\"Crasher\"]", Leer("Crasher.txt"));
+    }
+
+    [Fact]
+    public void PartidaNueva_RegistraLaCorporacionYLaTiendaMuestraSuRobot()
+    {
+        var gm = CrearGameManager();
+        DescargarRobots();
+        var pantalla = new GameObject("PartidaNueva");
+        pantalla.SetActive(false);
+        var cargar = pantalla.AddComponent<CargarRobots>();
+        var sel = pantalla.AddComponent<SeleccionDeRobotManager>();
+        var registro = pantalla.AddComponent<NuevoRegistro>();
+        pantalla.AddComponent<MenuManager>();
+        sel.infoRobots = cargar; sel.nuevoRegistro = registro;
+        sel.Robot1Ataque = Textos(3); sel.Robot1Defensa = Textos(3);
+        sel.Robot2Ataque = Textos(3); sel.Robot2Defensa = Textos(3);
+        sel.Robot3Ataque = Textos(3); sel.Robot3Defensa = Textos(3);
+        sel.infoRobot1 = new GameObject(); sel.infoRobot2 = new GameObject(); sel.infoRobot3 = new GameObject();
+        sel.marcoRobot1Seleccionado = Objeto<Image>(); sel.marcoRobot2Seleccionado = Objeto<Image>(); sel.marcoRobot3Seleccionado = Objeto<Image>();
+        sel.nombreCorporacion = Objeto<InputField>();
+        registro.nombreCorporacion = sel.nombreCorporacion.textComponent = Objeto<Text>();
+        registro.loadingPanel = new GameObject("Cargando");
+        pantalla.SetActive(true);
+        UnityHost.LevelLoaded += nivel => { if (nivel == "Upgrades") Pantallas.Tienda(); };
+        UnityHost.Run(0.2f);
+
+        // Slot 1 is Crasher, slot 2 Donk, slot 3 Lighter, with their three defences.
+        Assert.Equal("Ataque1: 18", sel.Robot1Ataque[0].text);
+        Assert.Equal("Defensa3: 32", sel.Robot1Defensa[2].text);
+        Assert.Equal("Defensa2: 35", sel.Robot2Defensa[1].text);
+        Assert.Equal("Ataque3: 19", sel.Robot3Ataque[2].text);
+
+        sel.MostrarInfoRobot2();
+        sel.Next();
+        UnityHost.Run(0.2f);
+        Assert.Equal("", Application.loadedLevelName);
+
+        string nombre = "Corp" + Guid.NewGuid().ToString("N").Substring(0, 8);
+        sel.nombreCorporacion.text = nombre;
+        sel.Next();
+        Esperar(() => Application.loadedLevelName == "Upgrades", 5);
+        UpgradesManager tienda = null;
+        Esperar(() => (tienda = GameObject.FindGameObjectWithTag("managerup").GetComponent<UpgradesManager>()).ataqueParte2Text.text == "15");
+        Assert.Equal("12", tienda.ataqueParte1Text.text);
+        Assert.Equal("45", tienda.defensaParte3Text.text);
+        Assert.Equal(1f, tienda.vidaParte1Image.fillAmount);
+        Assert.True(tienda.robot2.activeSelf);
+        Assert.False(tienda.robot1.activeSelf);
+        Assert.Equal(new float[] { 40, 35, 45 }, gm.infoUsuario.robot.vidaMaxima);
+
+        Esperar(() => Leer("write.txt").Contains(nombre) && !Leer("write.txt").Contains("[*id*:\"\"]"));
+        var fila = ParseObject.GetQuery("Usuario").WhereEqualTo("User", nombre).FirstAsync().Result;
+        string perfil = Leer("write.txt");
+        Assert.Contains("[*id*:\"" + fila.ObjectId + "\"]", perfil);
+        Assert.Contains("[*vidaTotalP3*:\"45\"]", perfil);
+        Assert.Contains("[*skinId*:\"1\"]", perfil);
+        Assert.Equal("Donk", fila.Get<string>("RobotNombre"));
+        Assert.Equal(35f, fila.Get<float>("VidaTotalP2"));
+    }
+
+    [Fact]
+    public void CuentaDemo_EscribeElPerfilDeUsuarioDemo()
+    {
+        var gm = CrearGameManager();
+        DescargarRobots();
+        var registro = new GameObject("Registro");
+        registro.SetActive(false);
+        registro.AddComponent<NuevoRegistro>().registrado = true;
+        registro.SetActive(true);
+        Esperar(() => Leer("write.txt").Contains("UsuarioDemo"));
+        string perfil = Leer("write.txt");
+        Assert.Contains("[*id*:\"DemoUsr001\"]", perfil);
+        Assert.Contains("[*monedasActuales*:\"450\"]", perfil);
+        Assert.Contains("[*vidaActualP3*:\"20\"]", perfil);
+        Assert.Contains("[*ganadas*:\"4\"]", perfil);
+        // Its stats interpreted with the Donk file: attack 2 + 12.
+        Esperar(() => gm.tratamientosDB.ataque1Interpretado == 14f, 5);
+        Assert.Equal(45f, gm.tratamientosDB.stat3DefensaR);
+    }
+
+    [Fact]
+    public void Arranque_ConPerfilGuardadoCargaElUsuario()
+    {
+        PerfilGuardado(carpeta, "abc123", "Corporacion", vida: 25, vidaTotal: 40, monedas: 120, skin: 2);
+        var gm = CrearGameManager();
+        UnityHost.RunFrame();
+        Assert.True(gm.logeado);
+        var info = gm.infoUsuario;
+        Assert.Equal("abc123", info.usuario.id);
+        Assert.Equal("Corporacion", info.usuario.nick);
+        Assert.Equal(2, info.robot.skinId);
+        Assert.Equal(120, info.monetizacion.actuales);
+        Assert.Equal(new float[] { 25, 25, 25 }, info.robot.vidaAhora);
+        Assert.Equal(new float[] { 40, 40, 40 }, info.robot.vidaMaxima);
+        Assert.Equal(new float[] { 1, 2, 3 }, info.robot.ataque);
+        Assert.Equal(45f, gm.tratamientosDB.stat3DefensaR);
+    }
+
+    [Fact]
+    public void Guardado_EscribeElFicheroYActualizaLaFila()
+    {
+        var fila = new ParseObject("Usuario");
+        fila["User"] = "Guardado" + Guid.NewGuid().ToString("N");
+        fila.SaveAsync().Wait();
+        PerfilGuardado(carpeta, fila.ObjectId, fila.Get<string>("User"));
+        var gm = CrearGameManager();
+        UnityHost.RunFrame();
+        gm.infoUsuario.monetizacion.actuales = 777;
+        gm.infoUsuario.robot.vidaAhora[1] = 12;
+        Objeto<RefrescarAlStart>();
+        UnityHost.RunFrame();
+        Assert.Contains("[*monedasActuales*:\"777\"]", Leer("write.txt"));
+        Assert.Contains("[*vidaActualP2*:\"12\"]", Leer("write.txt"));
+        Esperar(() => Fila("Usuario", fila.ObjectId).ContainsKey("MonedasActuales"), 5);
+        var guardada = Fila("Usuario", fila.ObjectId);
+        Assert.Equal(777, guardada.Get<int>("MonedasActuales"));
+        Assert.Equal(12f, guardada.Get<float>("VidaActualP2"));
+    }
+}
