@@ -69,6 +69,7 @@ public class PanelModal : MonoBehaviour
 	// Ver el panel modal con el error de no recibir respuesta y el evento del boton de Ok
 	public void Error(string texto, UnityAction eventoCancelar)
 	{
+		panelModalObject.SetActive(true);
 		//borramos algun listener del boton de ok para en su lugar añadir uno nuevo
 		this.cancelBoton.onClick.RemoveAllListeners();
 		this.cancelBoton.onClick.AddListener(eventoCancelar);

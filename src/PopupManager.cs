@@ -34,7 +34,7 @@ public class PopupManager : MonoBehaviour {
         
         currentPopUp++;
         
-        if (pNumber == currentPopUp + 1) {
+        if (pNumber == currentPopUp) {
             this.gameObject.SetActive (false);
         } else {
             popupPanels [currentPopUp].SetActive (true);
