@@ -142,8 +142,7 @@ public class EnvioSecuencias : MonoBehaviour
     }
 
     /// <summary>
-    /// The host reads the remote's sequences into slot 2; the remote reads the host's into slot 1,
-    /// the same slot its own sequences are copied from.
+    /// Each side reads the other's sequences into slot 2, the opponent's; slot 1 holds its own.
     /// </summary>
     public void RecibirDatosDeCombate()
     {
@@ -178,9 +177,9 @@ public class EnvioSecuencias : MonoBehaviour
                 secParse3 = gameScore.Get<string>("secHost3");
                 secuenciaConfirmadaEnemy = gameScore.Get<bool>("secuenciaConfirmadaHost");
 
-                GameManager.Instance.infocombate.StrToSec(1, 0, secParse1);
-                GameManager.Instance.infocombate.StrToSec(1, 1, secParse2);
-                GameManager.Instance.infocombate.StrToSec(1, 2, secParse3);
+                GameManager.Instance.infocombate.StrToSec(2, 0, secParse1);
+                GameManager.Instance.infocombate.StrToSec(2, 1, secParse2);
+                GameManager.Instance.infocombate.StrToSec(2, 2, secParse3);
             });
 
         }

@@ -102,8 +102,17 @@ public class EscenaPrecombate : MonoBehaviour {
 		ActualizarValoresPartesGUI();
 		
 		
-		combateScriptable.playerHost	= GameManager.Instance.infoUsuario.usuario.nick;
-		combateScriptable.playerRemoto	= GameManager.Instance.infoContrincante.usuario.nick;
+		// On the remote the opponent is the host, so both clients make the same round id.
+		if (combateScriptable.QueSoyEnCombate == QueSoy.Remote)
+		{
+			combateScriptable.playerHost	= GameManager.Instance.infoContrincante.usuario.nick;
+			combateScriptable.playerRemoto	= GameManager.Instance.infoUsuario.usuario.nick;
+		}
+		else
+		{
+			combateScriptable.playerHost	= GameManager.Instance.infoUsuario.usuario.nick;
+			combateScriptable.playerRemoto	= GameManager.Instance.infoContrincante.usuario.nick;
+		}
 		
 		// Giving up is offered only from the second round onward.
 		if (combateScriptable.asalto == 0)
@@ -421,6 +430,7 @@ public class EscenaPrecombate : MonoBehaviour {
 			// as long.
 			GameManager.Instance.infoContrincante.robot.ataque [i] = GameManager.Instance.infoUsuario.robot.ataque [Random.Range (0, 3)] + Random.Range (0, rango) - rango / 2;
 			GameManager.Instance.infoContrincante.robot.vidaAhora [i] = GameManager.Instance.infoUsuario.robot.vidaAhora [Random.Range (0, 3)] + Random.Range (0, rango) - rango / 2;
+			GameManager.Instance.infoContrincante.robot.vidaMaxima [i] = GameManager.Instance.infoContrincante.robot.vidaAhora [i];
 		}
 		
 		// Must stay below the number of robot models, because ActivarRobot indexes robotsEnemy

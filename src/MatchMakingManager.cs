@@ -137,6 +137,8 @@ public class MatchMakingManager : Photon.MonoBehaviour
                 GameManager.Instance.infocombate.playerHost  = this.jugador.id;
                 GameManager.Instance.infocombate.playerRemoto  = id;
                 GameManager.Instance.infocombate.QueSoyEnCombate = QueSoy.Host;
+                // The round id exists as soon as the roles are set, before EnvioSecuencias creates the row.
+                GameManager.Instance.infocombate.GenerarIdAsalto();
                 // The RPC goes through the requester's PhotonView to all clients, sender included.
                 // It carries the local player's id, nick, robot and ratio.
                 go.GetComponent<Contendiente>().myPhotonView.RPC("Combatir",
@@ -169,6 +171,7 @@ public class MatchMakingManager : Photon.MonoBehaviour
                 GameManager.Instance.infocombate.playerHost = id;
                 GameManager.Instance.infocombate.playerRemoto = this.jugador.id;
                 GameManager.Instance.infocombate.QueSoyEnCombate = QueSoy.Remote;
+                GameManager.Instance.infocombate.GenerarIdAsalto();
                 CargarDatosAScriptable();
                 // The remote side waits 7 s, which leaves 2 s after the 5 s enemy reload before
                 // the UI changes.

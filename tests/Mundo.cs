@@ -2,6 +2,7 @@
 // connectivity probe points at the local Parse Server (started by server/start).
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -87,5 +88,89 @@ public static class Pantallas
         u.combateScriptable = GameManager.Instance.infocombate;
         go.SetActive(true);
         return u;
+    }
+
+    static Button Boton(string nombre)
+    {
+        var b = Objeto<Button>(nombre);
+        b.gameObject.AddComponent<Image>();
+        return b;
+    }
+    static GameObject[] Objetos(string nombre, int n)
+    {
+        var g = new GameObject[n];
+        for (int i = 0; i < n; i++) g[i] = new GameObject(nombre + i);
+        return g;
+    }
+    static Text[] Textos(int n) { var t = new Text[n]; for (int i = 0; i < n; i++) t[i] = Objeto<Text>(); return t; }
+
+    /// <summary>The pre-combat screen: EscenaPrecombate with its slots, frames, icons and labels, and EnvioSecuencias with "Start" and "CONFIRMAR".</summary>
+    public static EnvioSecuencias PreCombate()
+    {
+        var go = new GameObject("PreCombate");
+        go.SetActive(false);
+        var e = go.AddComponent<EscenaPrecombate>();
+        e.secuencia1Button = new[] { Boton("s1a"), Boton("s1b") };
+        e.secuencia2Button = new[] { Boton("s2a"), Boton("s2b") };
+        e.secuencia3Button = new[] { Boton("s3a"), Boton("s3b") };
+        e.SecuenciaIndividual = new[] { e.secuencia1Button[0], e.secuencia1Button[1], e.secuencia2Button[0], e.secuencia2Button[1],
+            e.secuencia3Button[0], e.secuencia3Button[1] }.Select(b => b.gameObject).ToArray();
+        e.MarcoBotonoes = Enumerable.Range(0, 6).Select(i => Objeto<Image>("marco" + i)).ToArray();
+        e.robotsUser = Objetos("robotUsuario", 3); e.robotsEnemy = Objetos("robotEnemigo", 3);
+        e.IconoAtaqueCabeza = new Sprite(); e.IconoAtaqueBrazos = new Sprite(); e.IconoAtaquePiernas = new Sprite();
+        e.IconoDefensaCabeza = new Sprite(); e.IconoDefensaBrazos = new Sprite(); e.IconoDefensaPiernas = new Sprite();
+        e.infoCabezaPlayer = Textos(2); e.infoBrazosPlayer = Textos(2); e.infoPiernasPlayer = Textos(2);
+        e.infoCabezaEnemigo = Textos(2); e.infoBrazosEnemigo = Textos(2); e.infoPiernasEnemigo = Textos(2);
+        e.botonesPlayer = Enumerable.Range(0, 3).Select(i => Boton("parte" + i).gameObject).ToArray();
+        e.botonesEnemy = Enumerable.Range(0, 3).Select(i => Boton("parteEnemigo" + i).gameObject).ToArray();
+        e.botonesDesabilitados = new[] { new Sprite(), new Sprite(), new Sprite() };
+        e.botonAbandono = new GameObject("Abandonar");
+        Boton("Start"); Boton("CONFIRMAR");
+        var envio = go.AddComponent<EnvioSecuencias>();
+        envio.pre = e;
+        go.SetActive(true);
+        return envio;
+    }
+
+    /// <summary>The battle screen: BattleManager with three robot models, the two positions with p1..p3, the control, cameras and texts.</summary>
+    public static BattleManager Batalla(int pausa = 0)
+    {
+        var gm = GameManager.Instance;
+        var modelos = new GameObject[3];
+        for (int i = 0; i < 3; i++)
+        {
+            modelos[i] = new GameObject("Modelo" + i);
+            modelos[i].transform.position = new Vector3(0, -100, 0);
+            var cuerpo = Objeto<Animator>("Cuerpo");
+            cuerpo.transform.parent = modelos[i].transform;
+            modelos[i].AddComponent<ManagerParticulas>().datosRobot = gm.infoUsuario.robot;
+        }
+        Transform Posicion(string nombre, float x)
+        {
+            var t = new GameObject(nombre).transform;
+            t.position = new Vector3(x, 0, 0);
+            foreach (var p in new[] { "p1", "p2", "p3" }) new GameObject(p).transform.parent = t;
+            return t;
+        }
+        var posiciones = new[] { Posicion("Izquierda", -3), Posicion("Derecha", 3) };
+        var camara = new GameObject("Camara") { tag = "MainCamera" };
+        camara.AddComponent<Camera>();
+        camara.AddComponent<UnityStandardAssets.ImageEffects.TiltShift>();
+        camara.AddComponent<MovimientoCamara>().puntoInicio = new GameObject("Inicio").transform;
+        camara.transform.position = new Vector3(0, 0, -10);
+        new GameObject("PuntoCamara") { tag = "p1cam" };
+
+        var go = new GameObject("Batalla");
+        go.SetActive(false);
+        var bm = go.AddComponent<BattleManager>();
+        bm.datosDeCombate = gm.infocombate;
+        bm.prefabsRobots = modelos; bm.posicionesRobots = posiciones;
+        bm.nombreJ1 = Objeto<Text>(); bm.nombreJ2 = Objeto<Text>(); bm.infoText = Objeto<Text>();
+        bm.animText = Objeto<Animator>("AnimTexto");
+        bm.pausa1 = bm.pausa2 = bm.pausa3 = pausa;
+        bm.robotControl = Objeto<RobotBatallaControl>("Control");
+        Objeto<ManagerCam>().camarasEscena = new[] { Objeto<Camera>(), Objeto<Camera>(), Objeto<Camera>() };
+        go.SetActive(true);
+        return bm;
     }
 }
