@@ -49,7 +49,7 @@ public abstract class Mundo : IDisposable
     protected static void Esperar(Func<bool> condicion, float segundos = 20f) =>
         Assert.True(UnityHost.Run(segundos, condicion), "la condicion no se cumplio a tiempo");
 
-    protected static void PerfilGuardado(string carpetaDatos, string id, string nick, string robot = "Donk",
+    public static void PerfilGuardado(string carpetaDatos, string id, string nick, string robot = "Donk",
         float vida = 30, float vidaTotal = 40, int monedas = 300, int skin = 0)
     {
         File.WriteAllText(Path.Combine(carpetaDatos, "write.txt"),

@@ -1,0 +1,262 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.Loader;
+using System.Threading;
+using Parse;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// One game client on the pre-combat screen (matchmaking and attack selection). Each client is a
+/// copy of these assemblies in its own AssemblyLoadContext, driven through these static methods.
+/// </summary>
+public static class Cliente
+{
+    static UIDatosParaMatchMaking ui;
+    static EnvioSecuencias envio;
+    static BattleManager bm;
+
+    static T Objeto<T>(string nombre = null) where T : Component => new GameObject(nombre ?? typeof(T).Name).AddComponent<T>();
+    static void Datos(PlayerData p) { p.id = Objeto<Text>(); p.nick = Objeto<Text>(); p.robotId = Objeto<Text>(); p.ratio = Objeto<Text>(); }
+
+    static void Pantalla()
+    {
+        var go = new GameObject("Matchmaking") { tag = "matchmakingmanager" };
+        go.SetActive(false);
+        ui = go.AddComponent<UIDatosParaMatchMaking>();
+        ui.MP = Objeto<Canvas>("MP"); ui.attacks = Objeto<Canvas>("Ataques"); ui.NoConnection = new GameObject("NoConnection");
+        ui.id = Objeto<Text>(); ui.nick = Objeto<Text>(); ui.robotId = Objeto<Text>(); ui.ratio = Objeto<Text>();
+        ui.playerData = new[] { Objeto<PlayerData>(), Objeto<PlayerData>() };
+        ui.competidores = new[] { Objeto<PlayerDataCompetidor>(), Objeto<PlayerDataCompetidor>() };
+        ui.combatientes = new[] { Objeto<PlayerDataCompetidor>(), Objeto<PlayerDataCompetidor>() };
+        foreach (var p in ui.playerData.Concat(ui.competidores).Concat(ui.combatientes)) Datos(p);
+        go.SetActive(true);
+        envio = Pantallas.PreCombate();
+    }
+
+    public static void Iniciar(string carpeta, int puerto, string id, string nick, string robot, string otroRobot)
+    {
+        UnityHost.Reset();
+        GameManager._instance = null;
+        UnityHost.DataPath = carpeta;
+        Mundo.PerfilGuardado(carpeta, "", "", otroRobot);
+        Mundo.PerfilGuardado(carpeta, id, nick, robot);
+        var gm = new GameObject("GameManager").AddComponent<GameManager>();
+        gm.photonServer.direccionComprobacion = Mundo.Salud;
+        PhotonNetwork.PhotonServerSettings.ServerPort = puerto;
+        UnityHost.LevelLoaded += n =>
+        {
+            if (n == "EscenaPreCombate") Pantalla();
+            if (n == "Batalla") bm = Pantallas.Batalla();
+        };
+        Application.LoadLevel("EscenaPreCombate");
+        UnityHost.RunFrame();
+    }
+
+    public static void Frame() => UnityHost.RunFrame();
+
+    static ContendienteDatos Datos(PlayerDataCompetidor[] c) => c[0].datos;
+
+    public static string Leer(string que)
+    {
+        var gm = GameManager.Instance;
+        var c = gm.infocombate;
+        switch (que)
+        {
+            case "competidor": return Datos(ui.competidores)?.nick ?? "";
+            case "solicitud": return Datos(ui.combatientes)?.nick ?? "";
+            case "jugadores": return string.Join(",", gm.matchMaking.datosJugadores.Select(d => d.nick).OrderBy(n => n));
+            case "rol": return c.QueSoyEnCombate + "|" + c.playerHost + "|" + c.playerRemoto;
+            case "contrincante": return gm.infoContrincante.usuario.nick + "|" + string.Join(",", gm.infoContrincante.robot.vidaAhora);
+            case "vida": return string.Join(",", gm.infoUsuario.robot.vidaAhora);
+            case "pantalla": return ui.MP.enabled + "|" + ui.attacks.enabled + "|" + PhotonNetwork.connected;
+            case "banner": return ui.NoConnection.activeSelf + "|" + PhotonNetwork.connectionStateDetailed;
+            case "conectado": return PhotonNetwork.connected + "|" + PhotonNetwork.inRoom;
+            case "fila": return envio ? envio.idParse : "";
+            case "estado": return Leer("propias") + " # " + Leer("rival") + " # " + envio.sec1 + " # " + envio.pre.faseDeSeleccion + "|" + c.idAsalto + "|" + (envio ? envio.idParse : "") + "|" + Application.loadedLevelName;
+            case "inicio": return envio.irBatalla.interactable.ToString();
+            case "rival": return string.Join(",", Enumerable.Range(0, 3).Select(i => c.SecToStr(2, i)));
+            case "propias": return string.Join(",", Enumerable.Range(0, 3).Select(i => c.SecToStr(1, i)));
+            case "nivel": return Application.loadedLevelName + (bm ? "|" + bm.estadoCombate : "");
+            case "gui":
+                var mio = GameObject.FindGameObjectsWithTag("contendiente").First(g => g.GetPhotonView().isMine).GetComponent<Contendiente>();
+                typeof(Contendiente).GetField("showOnGui", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(mio, true);
+                UnityHost.RunFrame();
+                return string.Join(";", GUILayout.Labels);
+            case "oponentes": return string.Join(",", GameObject.Find("RobotVS").GetComponent<RobotVS>().Oponentes.Select(o => o.jugadorOponente.nick));
+        }
+        throw new ArgumentException(que);
+    }
+
+    public static void Hacer(string que, string arg)
+    {
+        var e = envio.pre;
+        switch (que)
+        {
+            case "solicitar": ui.competidores[0].SolicitarCombate(); break;
+            case "aceptar": ui.combatientes[0].AceptarCombate(); break;
+            case "elegir":
+                foreach (char x in arg) { if (x == 'a') e.Ataque1(); if (x == 'b') e.Ataque2(); if (x == 'c') e.Ataque3(); if (x == 'A') e.Parte1(); if (x == 'B') e.Parte2(); if (x == 'C') e.Parte3(); }
+                break;
+            case "confirmar": envio.EnviarDatosDeCombate(); break;
+            case "aceptados": envio.LosDosHanAceptado(); break;
+            case "batalla":
+            case "menu":
+                var menu = Objeto<MenuManager>();
+                UnityHost.RunFrame();
+                if (que == "menu") menu.CargarMenuPrincipal(); else menu.CargarBatalla();
+                break;
+            case "robotvs":
+                var go = new GameObject("RobotVS");
+                go.SetActive(false);
+                go.AddComponent<RobotVS>();
+                var vista = go.GetComponent<PhotonView>();
+                vista.viewID = 900;
+                vista.ownerId = PhotonNetwork.playerList.Min(p => p.ID) + int.Parse(arg);
+                go.SetActive(true);
+                break;
+        }
+    }
+}
+
+public class DosClientesTests : Mundo
+{
+    class Copia : AssemblyLoadContext
+    {
+        readonly string dir = AppContext.BaseDirectory;
+        readonly Type cliente;
+        public Copia() : base(true) { cliente = LoadFromAssemblyPath(Path.Combine(dir, "Tests.dll")).GetType("Cliente"); }
+        protected override Assembly Load(AssemblyName nombre)
+        {
+            string p = Path.Combine(dir, nombre.Name + ".dll");
+            return new[] { "UnityEngine", "Photon", "Parse", "Facebook.Unity", "Assembly-CSharp", "Tests" }.Contains(nombre.Name) ? LoadFromAssemblyPath(p) : null;
+        }
+        public object Llamar(string metodo, params object[] args) => cliente.GetMethod(metodo).Invoke(null, args);
+        public string Leer(string que) => (string)Llamar("Leer", que);
+        public void Hacer(string que, string arg = "") => Llamar("Hacer", que, arg);
+    }
+
+    readonly PhotonServer.Relay relay = new PhotonServer.Relay(0);
+    Copia a, b;
+    string idA, idB;
+    readonly string nickA = "Ana" + Guid.NewGuid().ToString("N")[..6], nickB = "Beto" + Guid.NewGuid().ToString("N")[..6];
+
+    public override void Dispose()
+    {
+        relay.Stop();
+        base.Dispose();
+    }
+
+    string Fila(string nick, string robot)
+    {
+        var f = new ParseObject("Usuario");
+        f["User"] = nick; f["RobotNombre"] = robot;
+        foreach (var k in new[] { "VidaActualP1", "VidaActualP2", "VidaActualP3" }) f[k] = 30;
+        foreach (var k in new[] { "VidaTotalP1", "VidaTotalP2", "VidaTotalP3" }) f[k] = 40;
+        foreach (var k in new[] { "Stat1Ataque", "Stat2Ataque", "Stat3Ataque" }) f[k] = 1;
+        f.SaveAsync().Wait();
+        return f.ObjectId;
+    }
+
+    void Ambos(Func<bool> condicion, float segundos = 30)
+    {
+        var fin = DateTime.Now.AddSeconds(segundos);
+        while (DateTime.Now < fin)
+        {
+            a.Llamar("Frame"); b.Llamar("Frame");
+            if (condicion != null && condicion()) return;
+            Thread.Sleep(30);
+        }
+        if (condicion != null) Assert.Fail("los dos clientes no llegaron a tiempo: " + a.Leer("estado") + " / " + b.Leer("estado"));
+    }
+
+    void EnLaSala()
+    {
+        CrearGameManager();
+        idA = Fila(nickA, "Donk"); idB = Fila(nickB, "Crasher");
+        a = new Copia(); b = new Copia();
+        a.Llamar("Iniciar", Path.Combine(carpeta, "a"), relay.Port, idA, nickA, "Donk", "Crasher");
+        b.Llamar("Iniciar", Path.Combine(carpeta, "b"), relay.Port, idB, nickB, "Crasher", "Donk");
+        Ambos(() => a.Leer("competidor") == nickB && b.Leer("competidor") == nickA);
+    }
+
+    [Fact]
+    public void Matchmaking_IntercambioYBatallaOnline()
+    {
+        foreach (var d in new[] { "a", "b" }) Directory.CreateDirectory(Path.Combine(carpeta, d));
+        EnLaSala();
+        Assert.Equal(string.Join(",", new[] { nickA, nickB }.OrderBy(n => n)), a.Leer("jugadores"));
+        Assert.Contains(idA + "|" + nickA + "|cxySbqAXzs|", a.Leer("gui"));
+
+        // Job 11: RobotVS registers with every client in the room.
+        b.Hacer("robotvs", "0"); a.Hacer("robotvs", "0");
+        Ambos(() => b.Leer("oponentes") != "", 5);
+        Assert.Equal(a.Leer("oponentes"), b.Leer("oponentes"));
+        Assert.Contains(nickA, b.Leer("oponentes").Split(',').Concat(a.Leer("oponentes").Split(',')));
+
+        a.Hacer("solicitar");
+        Ambos(() => b.Leer("solicitud") == nickA);
+        b.Hacer("aceptar");
+        Ambos(() => a.Leer("pantalla") == "False|True|False" && b.Leer("pantalla") == "False|True|False");
+        Assert.Equal("Host|" + idA + "|" + idB, a.Leer("rol"));
+        Assert.Equal("Remote|" + idA + "|" + idB, b.Leer("rol"));
+        Assert.Equal(nickB + "|30,30,30", a.Leer("contrincante"));
+        Assert.Equal(nickA + "|30,30,30", b.Leer("contrincante"));
+
+        // Job 13: the sequence exchange on the host's Batallas row.
+        Ambos(() => a.Leer("fila") != "" && a.Leer("fila") == b.Leer("fila"));
+        a.Hacer("elegir", "aAcBbC");
+        b.Hacer("elegir", "bCaAaB");
+        Ambos(null, 0.2f);
+        a.Hacer("confirmar");
+        Ambos(() => b.Leer("rival") == a.Leer("propias"), 10);
+        b.Hacer("aceptados"); a.Hacer("aceptados");
+        Ambos(null, 1.5f);
+        b.Hacer("aceptados");
+        Assert.Equal("False", b.Leer("inicio"));
+        b.Hacer("confirmar");
+        Ambos(() => a.Leer("rival") == b.Leer("propias"), 10);
+        Assert.Equal("cabeza-cabeza:1,piernas-brazos:3,brazos-piernas:2", a.Leer("propias"));
+        Assert.Equal("brazos-piernas:2,cabeza-cabeza:1,cabeza-brazos:1", a.Leer("rival"));
+        a.Hacer("aceptados"); b.Hacer("aceptados");
+        Ambos(null, 1.5f);
+        a.Hacer("aceptados"); b.Hacer("aceptados");
+        Assert.Equal("True", a.Leer("inicio"));
+        Assert.Equal("True", b.Leer("inicio"));
+
+        // Job 14 online: the same round on both battle screens, with mirrored results.
+        a.Hacer("batalla"); b.Hacer("batalla");
+        Ambos(() => a.Leer("nivel") == "EscenaPreCombate" && b.Leer("nivel") == "EscenaPreCombate");
+        Assert.Equal("29,30,28", a.Leer("vida"));
+        Assert.Equal(nickB + "|30,30,28", a.Leer("contrincante"));
+        Assert.Equal("30,30,28", b.Leer("vida"));
+        Assert.Equal(nickA + "|29,30,28", b.Leer("contrincante"));
+        // The second round finds its row on both clients.
+        Ambos(() => a.Leer("fila") != "" && a.Leer("fila") == b.Leer("fila"));
+        Assert.Equal("False|True|False", b.Leer("pantalla"));
+    }
+
+    [Fact]
+    public void Matchmaking_SalirAlMenuDejaLaSala()
+    {
+        foreach (var d in new[] { "a", "b" }) Directory.CreateDirectory(Path.Combine(carpeta, d));
+        EnLaSala();
+        b.Hacer("menu");
+        Ambos(() => a.Leer("jugadores") == nickA, 10);
+        Assert.Equal("MainMenu", b.Leer("nivel"));
+        Assert.Equal("False|False", b.Leer("conectado"));
+        Assert.Equal("True|True", a.Leer("conectado"));
+    }
+
+    [Fact]
+    public void Matchmaking_SinConexionMuestraElAvisoYNoConecta()
+    {
+        Cliente.Iniciar(carpeta, relay.Port, "x", "Sin", "Donk", "Crasher");
+        GameManager.Instance.photonServer.direccionComprobacion = "http://127.0.0.1:9/";
+        UnityHost.Run(1.5f);
+        Assert.Equal("True|PeerCreated", Cliente.Leer("banner"));
+    }
+}
