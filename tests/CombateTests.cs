@@ -97,8 +97,12 @@ public class CombateTests : Mundo
         e.Ataque1(); e.Parte1(); e.Ataque2(); e.Parte2(); e.Ataque3(); e.Parte3();
     }
 
-    BattleManager IrABatalla(GameManager gm, EnvioSecuencias envio)
+    BattleManager IrABatalla(GameManager gm)
     {
+        var envio = Pantallas.PreCombate();
+        UnityHost.RunFrame();
+        Elegir(envio.pre);
+        UnityHost.RunFrame();
         BattleManager bm = null;
         UnityHost.LevelLoaded += n => { if (n == "Batalla") bm = Pantallas.Batalla(); };
         Esperar(() => !string.IsNullOrEmpty(envio.idParse));
@@ -121,11 +125,7 @@ public class CombateTests : Mundo
     public void Batalla_TresAtaquesYVueltaAlPrecombate()
     {
         var gm = Entrenamiento();
-        var envio = Pantallas.PreCombate();
-        UnityHost.RunFrame();
-        Elegir(envio.pre);
-        UnityHost.RunFrame();
-        var bm = IrABatalla(gm, envio);
+        var bm = IrABatalla(gm);
         gm.infoContrincante.robot.vidaAhora = new float[] { 20, 20, 20 };
         var textos = new System.Collections.Generic.List<string>();
         Esperar(() =>
@@ -150,11 +150,7 @@ public class CombateTests : Mundo
     public void Batalla_FinPorDestruccionORendicion(bool meRindo, int premio, string texto)
     {
         var gm = Entrenamiento();
-        var envio = Pantallas.PreCombate();
-        UnityHost.RunFrame();
-        Elegir(envio.pre);
-        UnityHost.RunFrame();
-        var bm = IrABatalla(gm, envio);
+        var bm = IrABatalla(gm);
         gm.infocombate.playerAbandona = meRindo;
         gm.infoContrincante.robot.vidaAhora = new float[] { 1, 0, 0 };
         int antes = gm.infoUsuario.monetizacion.actuales;

@@ -21,13 +21,19 @@ public class PantallasTests : Mundo
     [Fact]
     public void MenuPrincipal_ContinuarConfiguracionCreditosYReinicio()
     {
+        MenuManager menu = null;
+        ScrollCreditos scroll = null;
+        void Menu()
+        {
+            menu = Objeto<MenuManager>();
+            menu.creditos = new GameObject("Creditos");
+            scroll = Objeto<ScrollCreditos>("Texto", menu.creditos);
+            scroll.movSpeed = 1f; scroll.limitPos = 3f;
+            menu.creditos.SetActive(false);
+            UnityHost.RunFrame();
+        }
         CrearGameManager();
-        var menu = Objeto<MenuManager>();
-        menu.creditos = new GameObject("Creditos");
-        var scroll = Objeto<ScrollCreditos>("Texto", menu.creditos);
-        scroll.movSpeed = 1f; scroll.limitPos = 3f;
-        menu.creditos.SetActive(false);
-        UnityHost.RunFrame();
+        Menu();
         menu.CargarPartidaEnBaseAlLogIn();
         UnityHost.RunFrame();
         Assert.Equal("PartidaNueva", Application.loadedLevelName);
@@ -35,23 +41,13 @@ public class PantallasTests : Mundo
         UnityHost.Reset(); GameManager._instance = null;
         PerfilGuardado(carpeta, "id1", "Corp");
         CrearGameManager();
-        menu = Objeto<MenuManager>();
-        menu.creditos = new GameObject("Creditos");
-        scroll = Objeto<ScrollCreditos>("Texto", menu.creditos);
-        scroll.movSpeed = 1f; scroll.limitPos = 3f;
-        menu.creditos.SetActive(false);
-        UnityHost.RunFrame();
+        Menu();
         menu.CargarPartidaEnBaseAlLogIn();
         UnityHost.RunFrame();
         Assert.Equal("Upgrades", Application.loadedLevelName);
         Assert.True(menu.loadingPanel.activeSelf);
 
-        menu = Objeto<MenuManager>();
-        menu.creditos = new GameObject("Creditos");
-        scroll = Objeto<ScrollCreditos>("Texto", menu.creditos);
-        scroll.movSpeed = 1f; scroll.limitPos = 3f;
-        menu.creditos.SetActive(false);
-        UnityHost.RunFrame();
+        Menu();
         menu.CargarConfiguracion();
         Assert.True(menu.configuracion.activeSelf);
         menu.CerrarConfiguracion();
