@@ -68,11 +68,11 @@ namespace UnityEngine
             if (nivelPendiente != null) CargarNivel();
         }
 
-        /// <summary>Runs frames in real time for the given seconds, or until the predicate holds.</summary>
+        /// <summary>Runs frames in real time for the given seconds, until the predicate holds or the game asks to quit.</summary>
         public static bool Run(float seconds, Func<bool> until = null)
         {
             var fin = reloj.Elapsed.TotalSeconds + seconds;
-            while (reloj.Elapsed.TotalSeconds < fin)
+            while (reloj.Elapsed.TotalSeconds < fin && !salir)
             {
                 RunFrame();
                 if (until != null && until()) return true;
