@@ -19,7 +19,7 @@ public static class Cliente
     static EnvioSecuencias envio;
     static BattleManager bm;
 
-    static T Objeto<T>(string nombre = null) where T : Component => new GameObject(nombre ?? typeof(T).Name).AddComponent<T>();
+    static T Objeto<T>(string nombre = null) where T : Component => Mundo.Objeto<T>(nombre);
     static void Datos(PlayerData p) { p.id = Objeto<Text>(); p.nick = Objeto<Text>(); p.robotId = Objeto<Text>(); p.ratio = Objeto<Text>(); }
 
     static void Pantalla()

@@ -32,14 +32,14 @@ public abstract class Mundo : IDisposable
         return gm;
     }
 
-    protected static T Objeto<T>(string nombre = null, GameObject padre = null) where T : Component
+    public static T Objeto<T>(string nombre = null, GameObject padre = null) where T : Component
     {
         var go = new GameObject(nombre ?? typeof(T).Name);
         if (padre != null) go.transform.parent = padre.transform;
         return go.AddComponent<T>();
     }
 
-    protected static Text[] Textos(int n)
+    public static Text[] Textos(int n)
     {
         var t = new Text[n];
         for (int i = 0; i < n; i++) t[i] = Objeto<Text>();
@@ -67,7 +67,7 @@ public abstract class Mundo : IDisposable
 
 public static class Pantallas
 {
-    static T Objeto<T>(string nombre = null) where T : Component => new GameObject(nombre ?? typeof(T).Name).AddComponent<T>();
+    static T Objeto<T>(string nombre = null) where T : Component => Mundo.Objeto<T>(nombre);
 
     /// <summary>The Upgrades screen as its scene holds it: the shop tagged managerup with its references.</summary>
     public static UpgradesManager Tienda()
@@ -102,7 +102,7 @@ public static class Pantallas
         for (int i = 0; i < n; i++) g[i] = new GameObject(nombre + i);
         return g;
     }
-    static Text[] Textos(int n) { var t = new Text[n]; for (int i = 0; i < n; i++) t[i] = Objeto<Text>(); return t; }
+    static Text[] Textos(int n) => Mundo.Textos(n);
 
     /// <summary>The pre-combat screen: EscenaPrecombate with its slots, frames, icons and labels, and EnvioSecuencias with "Start" and "CONFIRMAR".</summary>
     public static EnvioSecuencias PreCombate()
