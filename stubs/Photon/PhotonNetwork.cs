@@ -116,10 +116,10 @@ public class PhotonView : UnityEngine.MonoBehaviour
         if (target != PhotonTargets.MasterClient || !PhotonNetwork.isMasterClient)
             PhotonNetwork.Enviar(new JsonObject { ["op"] = "rpc", ["view"] = viewID, ["method"] = methodName,
                 ["master"] = target == PhotonTargets.MasterClient, ["args"] = PhotonNetwork.Codificar(parameters) });
-        if (local) EjecutarRPC(methodName, parameters, PhotonNetwork.player);
+        if (local) EjecutarRPC(methodName, parameters);
     }
 
-    internal void EjecutarRPC(string metodo, object[] args, PhotonPlayer emisor)
+    internal void EjecutarRPC(string metodo, object[] args)
     {
         foreach (var mb in GetComponents())
         {
@@ -438,7 +438,7 @@ public static class PhotonNetwork
                 vistas.Remove((int)m["view"]);
                 break;
             case "rpc":
-                if (vistas.TryGetValue((int)m["view"], out v) && v) v.EjecutarRPC((string)m["method"], Decodificar(m["args"]), Jugador((int)m["actor"]));
+                if (vistas.TryGetValue((int)m["view"], out v) && v) v.EjecutarRPC((string)m["method"], Decodificar(m["args"]));
                 break;
             case "ser":
                 if (vistas.TryGetValue((int)m["view"], out v) && v) v.Serializar(new PhotonStream(false, Decodificar(m["values"])));
