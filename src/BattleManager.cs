@@ -168,8 +168,8 @@ public class BattleManager : MonoBehaviour
 			robotControl.ResetPosiciones();
 			estadoCombate = EstadoCombate.finDelCombate;
 			robotControl.conclusionBatalla(2);
-			// A draw reached through this state awards no credits; PremiosFinDeCombate is only
-			// called for a win or a loss.
+			// Any value other than 1 or 2 pays the draw.
+			PremiosFinDeCombate(0);
 			Invoke("IrAUpgrades",pausa3);
 			break;
 		case EstadoCombate.finDelCombate:
@@ -346,7 +346,7 @@ public class BattleManager : MonoBehaviour
 
 	public void ObtenerId(string idCustom)
 	{
-		var query = ParseObject.GetQuery("Batallas").WhereEqualTo("idCustom",idCustom);
+		var query = ParseObject.GetQuery("Batallas").WhereEqualTo("idCustom",idCustom).OrderByDescending("createdAt");
 		query.FirstAsync().ContinueWith(t =>{
 		
 			var batalla =t.Result;

@@ -222,12 +222,19 @@ public class CombateScriptable : ScriptableObject {
         {
             if (pLocal == parte_robot.brazos && pEnemy == parte_robot.piernas)
                 return 2;
+            if (pLocal == parte_robot.piernas && pEnemy == parte_robot.brazos)
+                return 1;
         }
 
-        // Any pairing not listed below, including the same part on both sides, gives 0.
+        // Every pairing of two different parts is listed below, each with its mirror; the same
+        // part on both sides gives 0.
         if (pLocal == parte_robot.brazos && pEnemy == parte_robot.piernas)
         {
             return 1;
+        }
+        else if (pLocal == parte_robot.piernas && pEnemy == parte_robot.brazos)
+        {
+            return 2;
         }
         else if (pLocal == parte_robot.cabeza && pEnemy == parte_robot.brazos)
         {

@@ -219,10 +219,11 @@ public class EnvioSecuencias : MonoBehaviour
     //que introducir a parte de sus argumentos)
     public void ObtenerId(string idCustom)
     {
-        // FirstAsync takes the first match, so duplicate rows with one idCustom give no fixed
-        // choice among them.
+        // The round id repeats between the same players, so the newest row with it is taken: the
+        // one the host has just created for this round.
         var query = ParseObject.GetQuery("Batallas")
-                               .WhereEqualTo("idCustom", idCustom);
+                               .WhereEqualTo("idCustom", idCustom)
+                               .OrderByDescending("createdAt");
 
         query.FirstAsync().ContinueWith(t => {
             ParseObject gameScore = t.Result;

@@ -78,6 +78,16 @@ public class EscenaPrecombate : MonoBehaviour {
 
 	public GameObject botonAbandono;
 
+	/// <summary>
+	/// The enemy target buttons' own sprites, given back when an opponent loaded after Start has
+	/// those parts active.
+	/// </summary>
+	Sprite[] spritesBotonesEnemy;
+	/// <summary>
+	/// Round (asalto) in which the AI last decided whether to give up; it decides once a round.
+	/// </summary>
+	int asaltoDecisionIA = -1;
+
 	void Start()
 	{
 		combateScriptable = GameManager.Instance.infocombate;
@@ -96,6 +106,11 @@ public class EscenaPrecombate : MonoBehaviour {
 			GenerarDatosIA();
 		}
 		ActivarRobot();
+		spritesBotonesEnemy = new Sprite[3];
+		for (int i = 0; i < 3; i++)
+		{
+			spritesBotonesEnemy [i] = botonesEnemy [i].GetComponent<Image> ().sprite;
+		}
 		// Runs after the stats are generated so that parts the AI just rolled to zero or below are
 		// disabled too.
 		desactivarBotonesPorDaño();
@@ -113,6 +128,8 @@ public class EscenaPrecombate : MonoBehaviour {
 			combateScriptable.playerHost	= GameManager.Instance.infoUsuario.usuario.nick;
 			combateScriptable.playerRemoto	= GameManager.Instance.infoContrincante.usuario.nick;
 		}
+		// The round id exists before EnvioSecuencias creates the row, in training as online.
+		combateScriptable.GenerarIdAsalto();
 		
 		// Giving up is offered only from the second round onward.
 		if (combateScriptable.asalto == 0)
@@ -439,12 +456,14 @@ public class EscenaPrecombate : MonoBehaviour {
 	}
 	/// <summary>
 	/// Keeps rolling until each remote slot gets a pick whose attacking part and target part are
-	/// both active. If no such pair exists, this loop never ends.
+	/// both active. It stops when either robot is no longer alive, and then the battle ends the
+	/// fight. The give-up decision is made once a round.
 	/// </summary>
 	private void GenerarAtaquesIA()
 	{
 		int i = 0;
-		while(i < combateScriptable.secuenciaCombate.jugadorRemoto.Length)
+		while(i < combateScriptable.secuenciaCombate.jugadorRemoto.Length
+			&& GameManager.Instance.infoContrincante.ElRobotEstaVivo() && GameManager.Instance.infoUsuario.ElRobotEstaVivo())
 		{
 			seleccion_ataque ataque = RandomSeleccion(GameManager.Instance.infoContrincante);
 			
@@ -454,7 +473,11 @@ public class EscenaPrecombate : MonoBehaviour {
 				i++;
 			}
 		}
-		DescidirAbandonoIA();
+		if (asaltoDecisionIA != combateScriptable.asalto)
+		{
+			asaltoDecisionIA = combateScriptable.asalto;
+			DescidirAbandonoIA();
+		}
 	}
 	/// <summary>
 	/// One broken part gives a 20% chance to give up, two give 50%. Total life at or below 30% of
@@ -539,9 +562,9 @@ public class EscenaPrecombate : MonoBehaviour {
 	}
 	/// <summary>
 	/// Broken parts are disabled for both robots. botonesDesabilitados is indexed by part, so it
-	/// needs three sprites.
+	/// needs three sprites. An opponent loaded after Start gets its active parts' buttons back.
 	/// </summary>
-	private void desactivarBotonesPorDaño()
+	public void desactivarBotonesPorDaño()
 	{
 		for (int i = 0; i < 3; i++)
 		{
@@ -554,6 +577,11 @@ public class EscenaPrecombate : MonoBehaviour {
 			{
 				botonesEnemy [i].GetComponent<Button> ().enabled = false;
 				botonesEnemy [i].GetComponent<Image> ().sprite = botonesDesabilitados [i];
+			}
+			else if (!botonesEnemy [i].GetComponent<Button> ().enabled)
+			{
+				botonesEnemy [i].GetComponent<Button> ().enabled = true;
+				botonesEnemy [i].GetComponent<Image> ().sprite = spritesBotonesEnemy [i];
 			}
 		}
 	}

@@ -206,6 +206,12 @@ public class MatchMakingManager : Photon.MonoBehaviour
     protected void CallReload()
     {
         GameManager.Instance.infoContrincante.ReloadFromEnemy(GameManager.Instance.enemigoDB);
+        // The attack screen was set up before the opponent was known; it shows the opponent now,
+        // as EscenaPrecombate.Start does.
+        EscenaPrecombate pre = FindObjectOfType<EscenaPrecombate>();
+        pre.ActivarRobot();
+        pre.desactivarBotonesPorDaño();
+        pre.ActualizarValoresPartesGUI();
     }
     /// <summary>
     /// metodo de cambio del ui

@@ -66,10 +66,10 @@ public class Monetizer : MonoBehaviour
             lastCheck = current;
             lastCheck = lastCheck.AddMinutes(-remain);
 
-            // Reaching the cap sets the balance to the cap rather than adding to it.
+            // The grant is capped at maxCreditsXTime.
             if (hours * creditsXHour >= maxCreditsXTime)
             {
-                GameManager.Instance.infoUsuario.monetizacion.actuales = (int)maxCreditsXTime;
+                GameManager.Instance.infoUsuario.monetizacion.actuales += (int)maxCreditsXTime;
             }
             else
             {

@@ -34,9 +34,9 @@ public class MoveTowardsAtaque : StateMachineBehaviour {
 			Debug.Log("======" +obj2+"/"+obj+"/"+puntoReajuste2);
 			posicion = GameObject.Find(obj2 +"/"+ obj +"/"+ puntoReajuste2).transform.position;
 
-			// The projectile is looked up under the same parent path as the point.
+			// The projectile is a child of the animator's parent; Transform.Find sees it while inactive.
 			if((int)animator.GetFloat ("AttackType")==2){
-				proyectil = GameObject.Find(obj2 +"/"+ obj +"/"+ particulaProyectil);
+				proyectil = animator.transform.parent.Find(particulaProyectil).gameObject;
 				proyectil.SetActive(true);
 			}
 		
@@ -44,7 +44,7 @@ public class MoveTowardsAtaque : StateMachineBehaviour {
 
 			posicion = GameObject.Find(obj+"/"+puntoReajuste2).transform.position;
 			if((int)animator.GetFloat ("AttackType")==2){
-				proyectil = GameObject.Find(obj+"/"+particulaProyectil);
+				proyectil = animator.transform.parent.Find(particulaProyectil).gameObject;
 				proyectil.SetActive(true);
 			}
 		}

@@ -93,6 +93,9 @@ public class PanelModal : MonoBehaviour
 		
 		this.imagenIcono.gameObject.SetActive (false);
 	
+		// The only button closes the message.
+		this.siBoton.onClick.RemoveAllListeners();
+		this.siBoton.onClick.AddListener(CerrarPanel);
 		this.siBoton.gameObject.SetActive (true);
 		this.noBoton.gameObject.SetActive (false);
 		this.cancelBoton.gameObject.SetActive (false);

@@ -118,7 +118,8 @@ public class TratamientoDeDatos : MonoBehaviour
         {
             upgrades = GameObject.FindGameObjectWithTag("managerup").GetComponent<UpgradesManager>();
             Debug.Log("Recargar Upgrades");
-            if (vidaP1TotalInterpretada != 0 && !oneTimes)
+            // Waits until a new user's search has ended, so infoUsuario gets its id.
+            if (vidaP1TotalInterpretada != 0 && !oneTimes && !busqueda)
             {
                 RecargaDeSeguridad();
                 upgrades.CopiarDatosDelScriptable();
@@ -230,6 +231,7 @@ public class TratamientoDeDatos : MonoBehaviour
         UsuarioObjeto["Skin"] = botId - 1;
         UsuarioObjeto.SaveAsync();
         busqueda = true;
+        oneTimes = false;
         buscar = user;
         userName = user;
         mail = string.Empty;

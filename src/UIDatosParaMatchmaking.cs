@@ -45,8 +45,8 @@ public class UIDatosParaMatchMaking : MonoBehaviour
 
     void Start()
     {
-        // Everything below runs only outside training combat. In training, no canvas is switched
-        // on here and no polling starts.
+        // The connection check, the player's labels and the polling run only outside training
+        // combat; the canvases and the role below are set in training too.
         if (GameManager.Instance.infocombate.combateEntrenamiento == false)
         {
             MP.gameObject.SetActive(true);
@@ -71,7 +71,6 @@ public class UIDatosParaMatchMaking : MonoBehaviour
                 }
             }
 
-            ia = GameManager.Instance.infocombate.combateEntrenamiento;
             id.text = GameManager.Instance.infoUsuario.usuario.id;
             nick.text = GameManager.Instance.infoUsuario.usuario.nick;
             robotId.text = GameManager.Instance.infoUsuario.robot.robotId;
@@ -88,33 +87,33 @@ public class UIDatosParaMatchMaking : MonoBehaviour
             lastPlayers = 0;
             lastCompetidores = 0;
             lastCombatientes = 0;
-            if (ia)
-            {
-                MP.enabled = false;
-                attacks.enabled = true;
-                GameManager.Instance.infocombate.QueSoyEnCombate = QueSoy.Host;
-            }
-            else if (GameManager.Instance.infocombate.asalto == 0)
-            {
-
-                // With no round played yet, the player enters matchmaking as Pendiente and
-                // connects to Photon. A later round goes straight to the attack canvas.
-                GameManager.Instance.infocombate.QueSoyEnCombate = QueSoy.Pendiente;
-                MP.enabled = true;
-                attacks.enabled = false;
-
-                GameManager.Instance.photonServer.ConectarServidorPhoton();
-            }
-            else
-            {
-                MP.enabled = false;
-                attacks.enabled = true;
-            }
-
             // Method names are passed as strings, so renaming ActualizarUI or ProbarConexion
             // silently stops these calls. Both run immediately, then every 3 seconds.
             InvokeRepeating("ActualizarUI", 0, 3);
             InvokeRepeating("ProbarConexion", 0, 3);
+        }
+        ia = GameManager.Instance.infocombate.combateEntrenamiento;
+        if (ia)
+        {
+            MP.enabled = false;
+            attacks.enabled = true;
+            GameManager.Instance.infocombate.QueSoyEnCombate = QueSoy.Host;
+        }
+        else if (GameManager.Instance.infocombate.asalto == 0)
+        {
+
+            // With no round played yet, the player enters matchmaking as Pendiente and
+            // connects to Photon. A later round goes straight to the attack canvas.
+            GameManager.Instance.infocombate.QueSoyEnCombate = QueSoy.Pendiente;
+            MP.enabled = true;
+            attacks.enabled = false;
+
+            GameManager.Instance.photonServer.ConectarServidorPhoton();
+        }
+        else
+        {
+            MP.enabled = false;
+            attacks.enabled = true;
         }
     }
 

@@ -82,9 +82,14 @@ public class CombateTests : Mundo
         UnityHost.RunFrame();
         gm.infoContrincante.robot.vidaAhora = new[] { cabeza, brazos, piernas };
         gm.infoContrincante.robot.vidaMaxima = new float[] { 50, 50, 50 };
+        // The AI decided in this round's first frame; the screen's later frames roll no more.
+        gm.infocombate.enemigoAbandona = false;
+        for (int i = 0; i < 30; i++) UnityHost.RunFrame();
+        Assert.False(gm.infocombate.enemigoAbandona);
         int rendiciones = 0;
         for (int i = 0; i < 600; i++)
         {
+            gm.infocombate.asalto = i + 1;
             gm.infocombate.enemigoAbandona = false;
             e.CopiarDatosAlScriptable();
             if (gm.infocombate.enemigoAbandona) rendiciones++;
@@ -99,13 +104,15 @@ public class CombateTests : Mundo
 
     BattleManager IrABatalla(GameManager gm)
     {
+        Pantallas.Matchmaking();
         var envio = Pantallas.PreCombate();
         UnityHost.RunFrame();
         Elegir(envio.pre);
-        UnityHost.RunFrame();
         BattleManager bm = null;
         UnityHost.LevelLoaded += n => { if (n == "Batalla") bm = Pantallas.Batalla(); };
-        Esperar(() => !string.IsNullOrEmpty(envio.idParse));
+        // As a player's pause does, the lookup comes to name the row the host made for this visit.
+        UnityHost.Run(0.5f);
+        Esperar(() => envio.idParse != "" && envio.idParse == FilaMasNueva(gm.infocombate.idAsalto));
         envio.EnviarDatosDeCombate();
         var menu = Objeto<MenuManager>();
         UnityHost.RunFrame();
@@ -125,7 +132,10 @@ public class CombateTests : Mundo
     public void Batalla_TresAtaquesYVueltaAlPrecombate()
     {
         var gm = Entrenamiento();
+        // The role an online visit to matchmaking leaves; training makes it Host again.
+        gm.infocombate.QueSoyEnCombate = QueSoy.Pendiente;
         var bm = IrABatalla(gm);
+        Assert.Equal(QueSoy.Host, gm.infocombate.QueSoyEnCombate);
         gm.infoContrincante.robot.vidaAhora = new float[] { 20, 20, 20 };
         var textos = new System.Collections.Generic.List<string>();
         Esperar(() =>
@@ -145,13 +155,17 @@ public class CombateTests : Mundo
     }
 
     [Theory]
-    [InlineData(false, 100, "¡ERES EL VENCEDOR! \nGanas 100 creditos.")]
-    [InlineData(true, 20, "Has perdido... \nRecibes 20 creditos.")]
-    public void Batalla_FinPorDestruccionORendicion(bool meRindo, int premio, string texto)
+    [InlineData(false, false, 30, 100, "¡ERES EL VENCEDOR! \nGanas 100 creditos.")]
+    [InlineData(true, false, 30, 20, "Has perdido... \nRecibes 20 creditos.")]
+    [InlineData(true, true, 30, 50, "Hay Empate... \nRecibes 50 creditos.")]
+    // A robot destroyed in an earlier fight: the AI finds no part to aim at, and the fight is lost.
+    [InlineData(false, false, 0, 20, "Has perdido... \nRecibes 20 creditos.")]
+    public void Batalla_FinPorDestruccionORendicion(bool meRindo, bool iaSeRinde, float vida, int premio, string texto)
     {
-        var gm = Entrenamiento();
+        var gm = Entrenamiento(vida);
         var bm = IrABatalla(gm);
         gm.infocombate.playerAbandona = meRindo;
+        gm.infocombate.enemigoAbandona = iaSeRinde;
         gm.infoContrincante.robot.vidaAhora = new float[] { 1, 0, 0 };
         int antes = gm.infoUsuario.monetizacion.actuales;
         Esperar(() => bm.estadoCombate == BattleManager.EstadoCombate.finDelCombate);
@@ -159,8 +173,8 @@ public class CombateTests : Mundo
         Assert.Equal(antes + premio, gm.infoUsuario.monetizacion.actuales);
         var robots = bm.robotControl;
         Assert.True(robots.robot1Animator.GetBool("Conclusion"));
-        Assert.Equal(!meRindo, robots.robot1Animator.GetBool("Celebracion"));
-        Assert.Equal(meRindo, robots.robot2Animator.GetBool("Celebracion"));
+        Assert.Equal(premio == 100, robots.robot1Animator.GetBool("Celebracion"));
+        Assert.Equal(premio == 20, robots.robot2Animator.GetBool("Celebracion"));
         UnityHost.TouchCount = 1;
         UnityHost.RunFrame();
         Assert.Equal("Upgrades", Application.loadedLevelName);

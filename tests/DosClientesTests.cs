@@ -20,20 +20,10 @@ public static class Cliente
     static BattleManager bm;
 
     static T Objeto<T>(string nombre = null) where T : Component => Mundo.Objeto<T>(nombre);
-    static void Datos(PlayerData p) { p.id = Objeto<Text>(); p.nick = Objeto<Text>(); p.robotId = Objeto<Text>(); p.ratio = Objeto<Text>(); }
 
     static void Pantalla()
     {
-        var go = new GameObject("Matchmaking") { tag = "matchmakingmanager" };
-        go.SetActive(false);
-        ui = go.AddComponent<UIDatosParaMatchMaking>();
-        ui.MP = Objeto<Canvas>("MP"); ui.attacks = Objeto<Canvas>("Ataques"); ui.NoConnection = new GameObject("NoConnection");
-        ui.id = Objeto<Text>(); ui.nick = Objeto<Text>(); ui.robotId = Objeto<Text>(); ui.ratio = Objeto<Text>();
-        ui.playerData = new[] { Objeto<PlayerData>(), Objeto<PlayerData>() };
-        ui.competidores = new[] { Objeto<PlayerDataCompetidor>(), Objeto<PlayerDataCompetidor>() };
-        ui.combatientes = new[] { Objeto<PlayerDataCompetidor>(), Objeto<PlayerDataCompetidor>() };
-        foreach (var p in ui.playerData.Concat(ui.competidores).Concat(ui.combatientes)) Datos(p);
-        go.SetActive(true);
+        ui = Pantallas.Matchmaking();
         envio = Pantallas.PreCombate();
     }
 
@@ -76,6 +66,10 @@ public static class Cliente
             case "banner": return ui.NoConnection.activeSelf + "|" + PhotonNetwork.connectionStateDetailed;
             case "conectado": return PhotonNetwork.connected + "|" + PhotonNetwork.inRoom;
             case "fila": return envio ? envio.idParse : "";
+            case "asalto": return c.idAsalto;
+            case "etiquetas":
+                var p = envio.pre;
+                return string.Join("|", new[] { p.infoCabezaEnemigo, p.infoBrazosEnemigo, p.infoPiernasEnemigo }.SelectMany(t => t).Select(t => t.text));
             case "estado": return Leer("propias") + " # " + Leer("rival") + " # " + envio.sec1 + " # " + envio.pre.faseDeSeleccion + "|" + c.idAsalto + "|" + (envio ? envio.idParse : "") + "|" + Application.loadedLevelName;
             case "inicio": return envio.irBatalla.interactable.ToString();
             case "rival": return string.Join(",", Enumerable.Range(0, 3).Select(i => c.SecToStr(2, i)));
@@ -99,7 +93,8 @@ public static class Cliente
             case "solicitar": ui.competidores[0].SolicitarCombate(); break;
             case "aceptar": ui.combatientes[0].AceptarCombate(); break;
             case "elegir":
-                foreach (char x in arg) { if (x == 'a') e.Ataque1(); if (x == 'b') e.Ataque2(); if (x == 'c') e.Ataque3(); if (x == 'A') e.Parte1(); if (x == 'B') e.Parte2(); if (x == 'C') e.Parte3(); }
+                // a-c click the player's part buttons (Ataque1-3), A-C the opponent's (Parte1-3).
+                foreach (char x in arg) Mundo.Clic(char.IsLower(x) ? e.botonesPlayer[x - 'a'] : e.botonesEnemy[x - 'A']);
                 break;
             case "confirmar": envio.EnviarDatosDeCombate(); break;
             case "aceptados": envio.LosDosHanAceptado(); break;
@@ -206,37 +201,53 @@ public class DosClientesTests : Mundo
         Assert.Equal(nickB + "|30,30,30", a.Leer("contrincante"));
         Assert.Equal(nickA + "|30,30,30", b.Leer("contrincante"));
 
-        // Job 13: the sequence exchange on the host's Batallas row.
-        Ambos(() => a.Leer("fila") != "" && a.Leer("fila") == b.Leer("fila"));
-        a.Hacer("elegir", "aAcBbC");
-        b.Hacer("elegir", "bCaAaB");
-        Ambos(null, 0.2f);
-        a.Hacer("confirmar");
-        Ambos(() => b.Leer("rival") == a.Leer("propias"), 10);
-        b.Hacer("aceptados"); a.Hacer("aceptados");
-        Ambos(null, 1.5f);
-        b.Hacer("aceptados");
-        Assert.Equal("False", b.Leer("inicio"));
-        b.Hacer("confirmar");
-        Ambos(() => a.Leer("rival") == b.Leer("propias"), 10);
-        Assert.Equal("cabeza-cabeza:1,piernas-brazos:3,brazos-piernas:2", a.Leer("propias"));
-        Assert.Equal("brazos-piernas:2,cabeza-cabeza:1,cabeza-brazos:1", a.Leer("rival"));
-        a.Hacer("aceptados"); b.Hacer("aceptados");
-        Ambos(null, 1.5f);
-        a.Hacer("aceptados"); b.Hacer("aceptados");
-        Assert.Equal("True", a.Leer("inicio"));
-        Assert.Equal("True", b.Leer("inicio"));
+        // The opponent, loaded after the match, shows on the attack screen.
+        Assert.Equal("Ata: 1|Def: 30|Ata: 1|Def: 30|Ata: 1|Def: 30", a.Leer("etiquetas"));
+        Assert.Equal(a.Leer("etiquetas"), b.Leer("etiquetas"));
 
-        // Job 14 online: the same round on both battle screens, with mirrored results.
+        // Job 13: the sequence exchange on the Batallas row the host made for this visit.
+        string filaAnterior = "";
+        void Intercambio(string eligeA, string eligeB)
+        {
+            Ambos(null, 0.5f);
+            Ambos(() => a.Leer("fila") is var f && f != "" && f != filaAnterior && f == b.Leer("fila") && f == FilaMasNueva(a.Leer("asalto")));
+            filaAnterior = a.Leer("fila");
+            a.Hacer("elegir", eligeA);
+            b.Hacer("elegir", eligeB);
+            Ambos(null, 0.2f);
+            a.Hacer("confirmar");
+            Ambos(() => b.Leer("rival") == a.Leer("propias"), 10);
+            b.Hacer("aceptados"); a.Hacer("aceptados");
+            Ambos(null, 1.5f);
+            b.Hacer("aceptados"); a.Hacer("aceptados");
+            Assert.Equal("False", b.Leer("inicio"));
+            Assert.Equal("False", a.Leer("inicio"));
+            b.Hacer("confirmar");
+            Ambos(() => a.Leer("rival") == b.Leer("propias"), 10);
+            a.Hacer("aceptados"); b.Hacer("aceptados");
+            Ambos(null, 1.5f);
+            a.Hacer("aceptados"); b.Hacer("aceptados");
+            Assert.Equal("True", a.Leer("inicio"));
+            Assert.Equal("True", b.Leer("inicio"));
+        }
+        Intercambio("aAcBbC", "aAbCaB");
+        Assert.Equal("cabeza-cabeza:1,piernas-brazos:3,brazos-piernas:2", a.Leer("propias"));
+        Assert.Equal("cabeza-cabeza:1,brazos-piernas:2,cabeza-brazos:1", a.Leer("rival"));
+
+        // Job 14 online: the same round on both battle screens; A's legs meet B's arms in attack 2.
         a.Hacer("batalla"); b.Hacer("batalla");
         Ambos(() => a.Leer("nivel") == "EscenaPreCombate" && b.Leer("nivel") == "EscenaPreCombate");
-        Assert.Equal("29,30,28", a.Leer("vida"));
-        Assert.Equal(nickB + "|30,30,28", a.Leer("contrincante"));
+        Assert.Equal("30,30,28", a.Leer("vida"));
         Assert.Equal("30,30,28", b.Leer("vida"));
-        Assert.Equal(nickA + "|29,30,28", b.Leer("contrincante"));
-        // The second round finds its row on both clients.
-        Ambos(() => a.Leer("fila") != "" && a.Leer("fila") == b.Leer("fila"));
+        Assert.Equal(nickB + "|" + b.Leer("vida"), a.Leer("contrincante"));
+        Assert.Equal(nickA + "|" + a.Leer("vida"), b.Leer("contrincante"));
+
+        // The second round: the attack canvas at once, its own row, Start closed until both confirm
+        // it, the rival's new picks.
+        Intercambio("bBcAaC", "cAbBaC");
         Assert.Equal("False|True|False", b.Leer("pantalla"));
+        Assert.Equal("piernas-cabeza:3,brazos-brazos:2,cabeza-piernas:1", a.Leer("rival"));
+        Assert.Equal("brazos-brazos:2,piernas-cabeza:3,cabeza-piernas:1", b.Leer("rival"));
     }
 
     [Fact]

@@ -23,7 +23,14 @@ public abstract class Mundo : IDisposable
         UnityHost.DataPath = carpeta;
     }
 
-    public virtual void Dispose() => UnityHost.Reset();
+    /// <summary>The test's Parse requests and their callbacks end in its own world, before the reset.</summary>
+    public virtual void Dispose()
+    {
+        var fin = DateTime.Now.AddSeconds(30);
+        while (Parse.ParseClient.pendientes > 0 && DateTime.Now < fin) System.Threading.Thread.Sleep(10);
+        System.Threading.Thread.Sleep(100);
+        UnityHost.Reset();
+    }
 
     protected static GameManager CrearGameManager()
     {
@@ -48,6 +55,17 @@ public abstract class Mundo : IDisposable
 
     protected static void Esperar(Func<bool> condicion, float segundos = 20f) =>
         Assert.True(UnityHost.Run(segundos, condicion), "la condicion no se cumplio a tiempo");
+
+    /// <summary>The newest Batallas row with this round id: the one its host created last.</summary>
+    public static string FilaMasNueva(string idCustom) =>
+        Parse.ParseObject.GetQuery("Batallas").WhereEqualTo("idCustom", idCustom).OrderByDescending("createdAt").FirstAsync().Result.ObjectId;
+
+    /// <summary>A player's click: a disabled or not interactable Button takes none.</summary>
+    public static void Clic(GameObject boton)
+    {
+        var b = boton.GetComponent<Button>();
+        if (b.enabled && b.interactable && boton.activeInHierarchy) b.onClick.Invoke();
+    }
 
     public static void PerfilGuardado(string carpetaDatos, string id, string nick, string robot = "Donk",
         float vida = 30, float vidaTotal = 40, int monedas = 300, int skin = 0)
@@ -104,6 +122,25 @@ public static class Pantallas
     }
     static Text[] Textos(int n) => Mundo.Textos(n);
 
+    /// <summary>The matchmaking part of the pre-combat screen: UIDatosParaMatchMaking, tagged matchmakingmanager, with its canvases and lists.</summary>
+    public static UIDatosParaMatchMaking Matchmaking()
+    {
+        var go = new GameObject("Matchmaking") { tag = "matchmakingmanager" };
+        go.SetActive(false);
+        var ui = go.AddComponent<UIDatosParaMatchMaking>();
+        ui.MP = Objeto<Canvas>("MP"); ui.attacks = Objeto<Canvas>("Ataques"); ui.NoConnection = new GameObject("NoConnection");
+        ui.id = Objeto<Text>(); ui.nick = Objeto<Text>(); ui.robotId = Objeto<Text>(); ui.ratio = Objeto<Text>();
+        ui.playerData = new[] { Objeto<PlayerData>(), Objeto<PlayerData>() };
+        ui.competidores = new[] { Objeto<PlayerDataCompetidor>(), Objeto<PlayerDataCompetidor>() };
+        ui.combatientes = new[] { Objeto<PlayerDataCompetidor>(), Objeto<PlayerDataCompetidor>() };
+        foreach (var p in ui.playerData.Concat(ui.competidores).Concat(ui.combatientes))
+        {
+            p.id = Objeto<Text>(); p.nick = Objeto<Text>(); p.robotId = Objeto<Text>(); p.ratio = Objeto<Text>();
+        }
+        go.SetActive(true);
+        return ui;
+    }
+
     /// <summary>The pre-combat screen: EscenaPrecombate with its slots, frames, icons and labels, and EnvioSecuencias with "Start" and "CONFIRMAR".</summary>
     public static EnvioSecuencias PreCombate()
     {
@@ -123,6 +160,14 @@ public static class Pantallas
         e.infoCabezaEnemigo = Textos(2); e.infoBrazosEnemigo = Textos(2); e.infoPiernasEnemigo = Textos(2);
         e.botonesPlayer = Enumerable.Range(0, 3).Select(i => Boton("parte" + i).gameObject).ToArray();
         e.botonesEnemy = Enumerable.Range(0, 3).Select(i => Boton("parteEnemigo" + i).gameObject).ToArray();
+        // As the scene wires them: the player's parts pick the attack, the enemy's the target.
+        var ataques = new UnityEngine.Events.UnityAction[] { e.Ataque1, e.Ataque2, e.Ataque3 };
+        var partes = new UnityEngine.Events.UnityAction[] { e.Parte1, e.Parte2, e.Parte3 };
+        for (int i = 0; i < 3; i++)
+        {
+            e.botonesPlayer[i].GetComponent<Button>().onClick.AddListener(ataques[i]);
+            e.botonesEnemy[i].GetComponent<Button>().onClick.AddListener(partes[i]);
+        }
         e.botonesDesabilitados = new[] { new Sprite(), new Sprite(), new Sprite() };
         e.botonAbandono = new GameObject("Abandonar");
         Boton("Start"); Boton("CONFIRMAR");

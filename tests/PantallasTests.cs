@@ -164,7 +164,7 @@ public class PantallasTests : Mundo
 
     [Theory]
     [InlineData(3, 150)]
-    [InlineData(100, 200)]
+    [InlineData(100, 320)]
     [InlineData(-2, 0)]
     public void Monetizer_CreditosPorHoraConTopeYRelojAdelantado(int horas, int esperado)
     {
@@ -276,6 +276,11 @@ public class PantallasTests : Mundo
         p.SoloTexto("Hola");
         Assert.True(p.panelModalObject.activeSelf && p.siBoton.gameObject.activeSelf);
         Assert.False(p.cancelBoton.gameObject.activeSelf);
+        // Its only button closes the message and runs no earlier question's action.
+        p.siBoton.onClick.Invoke();
+        Assert.False(p.panelModalObject.activeSelf);
+        Assert.Equal("ok", respuesta);
+        p.SoloTexto("Hola");
         p.TutorialPopup();
         p.siBoton.onClick.Invoke();
         Assert.False(p.panelModalObject.activeSelf);

@@ -37,11 +37,29 @@ public class ParseTests : Mundo
         Assert.Contains("[*Nombre*:\"Crasher\"]", Leer("Crasher.txt"));
     }
 
-    [Fact]
-    public void PartidaNueva_RegistraLaCorporacionYLaTiendaMuestraSuRobot()
+    static UpgradesManager Tienda() => GameObject.FindGameObjectWithTag("managerup")?.GetComponent<UpgradesManager>();
+
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void PartidaNueva_RegistraLaCorporacionYLaTiendaMuestraSuRobot(bool conPartidaGuardada)
     {
+        if (conPartidaGuardada) PerfilGuardado(carpeta, "id1", "Corp", monedas: 777);
         var gm = CrearGameManager();
         DescargarRobots();
+        UnityHost.LevelLoaded += nivel => { if (nivel == "Upgrades") Pantallas.Tienda(); };
+        if (conPartidaGuardada)
+        {
+            // Continue shows the saved profile in the shop; then the menu's new game.
+            var menu = Objeto<MenuManager>();
+            UnityHost.RunFrame();
+            menu.CargarPartidaEnBaseAlLogIn();
+            Esperar(() => Tienda()?.dineroActualText.text == "777¢", 5);
+            menu = Objeto<MenuManager>();
+            UnityHost.RunFrame();
+            menu.CargarPartidaNueva();
+            UnityHost.RunFrame();
+        }
         var pantalla = new GameObject("PartidaNueva");
         pantalla.SetActive(false);
         var cargar = pantalla.AddComponent<CargarRobots>();
@@ -58,7 +76,6 @@ public class ParseTests : Mundo
         registro.nombreCorporacion = sel.nombreCorporacion.textComponent = Objeto<Text>();
         registro.loadingPanel = new GameObject("Cargando");
         pantalla.SetActive(true);
-        UnityHost.LevelLoaded += nivel => { if (nivel == "Upgrades") Pantallas.Tienda(); };
         UnityHost.Run(0.2f);
 
         // Slot 1 is Crasher, slot 2 Donk, slot 3 Lighter, with their three defences.
@@ -70,14 +87,15 @@ public class ParseTests : Mundo
         sel.MostrarInfoRobot2();
         sel.Next();
         UnityHost.Run(0.2f);
-        Assert.Equal("", Application.loadedLevelName);
+        Assert.Equal(conPartidaGuardada ? "PartidaNueva" : "", Application.loadedLevelName);
 
         string nombre = "Corp" + Guid.NewGuid().ToString("N").Substring(0, 8);
         sel.nombreCorporacion.text = nombre;
         sel.Next();
         Esperar(() => Application.loadedLevelName == "Upgrades", 5);
         UpgradesManager tienda = null;
-        Esperar(() => (tienda = GameObject.FindGameObjectWithTag("managerup").GetComponent<UpgradesManager>()).ataqueParte2Text.text == "15");
+        Esperar(() => (tienda = Tienda()).ataqueParte2Text.text == "15");
+        Assert.Equal("300¢", tienda.dineroActualText.text);
         Assert.Equal("12", tienda.ataqueParte1Text.text);
         Assert.Equal("45", tienda.defensaParte3Text.text);
         Assert.Equal(1f, tienda.vidaParte1Image.fillAmount);
@@ -89,6 +107,7 @@ public class ParseTests : Mundo
         var fila = ParseObject.GetQuery("Usuario").WhereEqualTo("User", nombre).FirstAsync().Result;
         string perfil = Leer("write.txt");
         Assert.Contains("[*id*:\"" + fila.ObjectId + "\"]", perfil);
+        Assert.Equal(fila.ObjectId, gm.infoUsuario.usuario.id);
         Assert.Contains("[*vidaTotalP3*:\"45\"]", perfil);
         Assert.Contains("[*skinId*:\"1\"]", perfil);
         Assert.Equal("Donk", fila.Get<string>("RobotNombre"));
@@ -110,6 +129,9 @@ public class ParseTests : Mundo
         Assert.Contains("[*monedasActuales*:\"450\"]", perfil);
         Assert.Contains("[*vidaActualP3*:\"20\"]", perfil);
         Assert.Contains("[*ganadas*:\"4\"]", perfil);
+        // Donk is robot 2 with skin 1, as the code numbers the robots.
+        Assert.Contains("[*robotId*:\"2\"]", perfil);
+        Assert.Contains("[*skinId*:\"1\"]", perfil);
         // Its stats interpreted with the Donk file: attack 2 + 12.
         Esperar(() => gm.tratamientosDB.ataque1Interpretado == 14f, 5);
         Assert.Equal(45f, gm.tratamientosDB.stat3DefensaR);

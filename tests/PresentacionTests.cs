@@ -184,6 +184,10 @@ public class PresentacionTests : Mundo
         Recorrer(ataque, new Vector3(0, 2, 0));
         Assert.Same(bala, Proyectil(ataque));
         Assert.True(bala.activeSelf);
+        // Proyectil turns itself off after the impact; the next arm attack shows it again.
+        bala.SetActive(false);
+        Recorrer(ataque, new Vector3(0, 2, 0));
+        Assert.True(bala.activeSelf);
         var fijar = ScriptableObject.CreateInstance<ReajustarPosicion>();
         fijar.puntoReajuste = "Centro";
         fijar.OnStateEnter(anim, info, 0);

@@ -62,7 +62,7 @@ public class ReglasTests : Mundo
         Assert.Equal(1, Combate(parte_robot.cabeza, parte_robot.piernas).GetGanadorSecuencia(0));
         Assert.Equal(2, Combate(parte_robot.cabeza, parte_robot.brazos).GetGanadorSecuencia(0));
         Assert.Equal(2, Combate(parte_robot.piernas, parte_robot.cabeza).GetGanadorSecuencia(0));
-        Assert.Equal(0, Combate(parte_robot.piernas, parte_robot.brazos).GetGanadorSecuencia(0));
+        Assert.Equal(2, Combate(parte_robot.piernas, parte_robot.brazos).GetGanadorSecuencia(0));
         Assert.Equal(0, Combate(parte_robot.cabeza, parte_robot.cabeza).GetGanadorSecuencia(0));
         // An active part beats a broken one, whatever the pairing.
         Vidas(gm.infoUsuario, 0, 10, 10);
@@ -74,6 +74,25 @@ public class ReglasTests : Mundo
         Vidas(gm.infoUsuario, 10, 0, 10);
         Vidas(gm.infoContrincante, 10, 10, 0);
         Assert.Equal(2, Combate(parte_robot.brazos, parte_robot.piernas).GetGanadorSecuencia(0));
+
+        // Each client plays itself as local: X against Y gives 1 exactly when Y against X gives 2,
+        // for all 36 pairings of a part, active or broken, on each side.
+        foreach (var x in new[] { parte_robot.cabeza, parte_robot.brazos, parte_robot.piernas })
+            foreach (var y in new[] { parte_robot.cabeza, parte_robot.brazos, parte_robot.piernas })
+                foreach (float vidaX in new[] { 10f, 0f })
+                    foreach (float vidaY in new[] { 10f, 0f })
+                    {
+                        int Ganador(parte_robot local, float vidaLocal, parte_robot remoto, float vidaRemoto)
+                        {
+                            Vidas(gm.infoUsuario, 10, 10, 10);
+                            Vidas(gm.infoContrincante, 10, 10, 10);
+                            gm.infoUsuario.robot.vidaAhora[(int)local] = vidaLocal;
+                            gm.infoContrincante.robot.vidaAhora[(int)remoto] = vidaRemoto;
+                            return Combate(local, remoto).GetGanadorSecuencia(0);
+                        }
+                        int ida = Ganador(x, vidaX, y, vidaY), vuelta = Ganador(y, vidaY, x, vidaX);
+                        Assert.True(ida == 1 == (vuelta == 2) && ida == 2 == (vuelta == 1), $"{x} {vidaX} / {y} {vidaY}: {ida} {vuelta}");
+                    }
     }
 
     [Fact]

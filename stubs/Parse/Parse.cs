@@ -7,7 +7,10 @@ using System.Linq.Expressions;
 using System.Net.Http;
 using System.Text;
 using System.Text.Json;
+using System.Threading;
 using System.Threading.Tasks;
+
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Tests")]
 
 namespace Parse
 {
@@ -27,6 +30,8 @@ namespace Parse
     {
         static readonly HttpClient http = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
         static string appId, clientKey, servidor;
+        /// <summary>Requests in flight; the tests let them end before they reset the world.</summary>
+        internal static int pendientes;
 
         public static void Initialize(string applicationId, string key, string server)
         {
@@ -42,10 +47,15 @@ namespace Parse
             req.Headers.Add("X-Parse-Application-Id", appId);
             if (!string.IsNullOrEmpty(clientKey)) req.Headers.Add("X-Parse-Client-Key", clientKey);
             if (cuerpo != null) req.Content = new StringContent(JsonSerializer.Serialize(cuerpo), Encoding.UTF8, "application/json");
-            using var resp = await http.SendAsync(req).ConfigureAwait(false);
-            string texto = await resp.Content.ReadAsStringAsync().ConfigureAwait(false);
-            if (!resp.IsSuccessStatusCode) throw new ParseException((int)resp.StatusCode, texto);
-            return JsonDocument.Parse(texto).RootElement.Clone();
+            Interlocked.Increment(ref pendientes);
+            try
+            {
+                using var resp = await http.SendAsync(req).ConfigureAwait(false);
+                string texto = await resp.Content.ReadAsStringAsync().ConfigureAwait(false);
+                if (!resp.IsSuccessStatusCode) throw new ParseException((int)resp.StatusCode, texto);
+                return JsonDocument.Parse(texto).RootElement.Clone();
+            }
+            finally { Interlocked.Decrement(ref pendientes); }
         }
     }
 
@@ -119,15 +129,20 @@ namespace Parse
     {
         readonly string clase;
         readonly Dictionary<string, object> condiciones;
+        readonly string orden;
 
-        internal ParseQuery(string className, Dictionary<string, object> where = null)
+        internal ParseQuery(string className, Dictionary<string, object> where = null, string order = null)
         {
             clase = className;
             condiciones = where ?? new Dictionary<string, object>();
+            orden = order;
         }
 
         public ParseQuery<T> WhereEqualTo(string key, object value) =>
-            new ParseQuery<T>(clase, new Dictionary<string, object>(condiciones) { [key] = value });
+            new ParseQuery<T>(clase, new Dictionary<string, object>(condiciones) { [key] = value }, orden);
+
+        /// <summary>Results sorted by key, highest first (the REST query's order=-key).</summary>
+        public ParseQuery<T> OrderByDescending(string key) => new ParseQuery<T>(clase, condiciones, "-" + key);
 
         /// <summary>The LINQ form: where o.Get&lt;X&gt;("key") == value.</summary>
         public ParseQuery<T> Where(Expression<Func<T, bool>> predicate)
@@ -154,7 +169,8 @@ namespace Parse
         async Task<T> Primero()
         {
             string where = Uri.EscapeDataString(JsonSerializer.Serialize(condiciones));
-            var r = await ParseClient.Pedir(HttpMethod.Get, "classes/" + clase + "?limit=1&where=" + where).ConfigureAwait(false);
+            string orden = this.orden == null ? "" : "&order=" + Uri.EscapeDataString(this.orden);
+            var r = await ParseClient.Pedir(HttpMethod.Get, "classes/" + clase + "?limit=1" + orden + "&where=" + where).ConfigureAwait(false);
             var res = r.GetProperty("results");
             if (res.GetArrayLength() == 0) throw new ParseException(101, "Object not found.");
             return (T)ParseObject.DesdeJson(clase, res[0]);

@@ -18,6 +18,8 @@ namespace UnityEngine
         internal static bool salir;
         static readonly Stopwatch reloj = Stopwatch.StartNew();
         static double ultimoFrame;
+        /// <summary>The thread that resets the world and runs its frames; only it may create objects, as in Unity.</summary>
+        internal static System.Threading.Thread hiloPrincipal = System.Threading.Thread.CurrentThread;
 
         /// <summary>Raised after a level load, with the level's name.</summary>
         public static event Action<string> LevelLoaded;
@@ -30,6 +32,7 @@ namespace UnityEngine
         /// <summary>Destroys every object and clears time, levels, caches and callbacks.</summary>
         public static void Reset()
         {
+            hiloPrincipal = System.Threading.Thread.CurrentThread;
             foreach (var go in Escena.ToArray()) { go.destruido = true; foreach (var c in go.componentes) c.destruido = true; }
             Escena.Clear(); PorDestruir.Clear(); Exceptions.Clear(); LevelLoaded = null;
             nivelPendiente = null; salir = false; Input.touchCount = 0;
@@ -40,6 +43,7 @@ namespace UnityEngine
         /// <summary>One frame: Start, FixedUpdate, Update, Invokes and coroutines, LateUpdate, OnGUI, then destructions and a pending level load.</summary>
         public static void RunFrame()
         {
+            hiloPrincipal = System.Threading.Thread.CurrentThread;
             double ahora = reloj.Elapsed.TotalSeconds;
             Time.deltaTime = (float)(ahora - ultimoFrame); ultimoFrame = ahora; Time.time = (float)ahora;
             GUILayout.etiquetas.Clear();

@@ -67,6 +67,8 @@ namespace UnityEngine
         public GameObject(string name) : this(name, false) { }
         internal GameObject(string nombre, bool asset)
         {
+            if (!asset && System.Threading.Thread.CurrentThread != UnityHost.hiloPrincipal)
+                throw new InvalidOperationException("A GameObject can only be created from the main thread");
             name = nombre; esAsset = asset;
             transform = new Transform(); transform.gameObject = this; componentes.Add(transform);
             if (!asset) UnityHost.Escena.Add(this);
