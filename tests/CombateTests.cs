@@ -113,6 +113,8 @@ public class CombateTests : Mundo
         // As a player's pause does, the lookup comes to name the row the host made for this visit.
         UnityHost.Run(0.5f);
         Esperar(() => envio.idParse != "" && envio.idParse == FilaMasNueva(gm.infocombate.idAsalto));
+        // The round id names this player: training rows are not one id shared by every player.
+        Assert.StartsWith(gm.infoUsuario.usuario.nick + "VS", gm.infocombate.idAsalto);
         envio.EnviarDatosDeCombate();
         var menu = Objeto<MenuManager>();
         UnityHost.RunFrame();
