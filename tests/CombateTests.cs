@@ -43,6 +43,9 @@ public class CombateTests : Mundo
         Assert.False(e.botonesPlayer[1].GetComponent<Button>().enabled);
         Assert.Same(e.botonesDesabilitados[1], e.botonesPlayer[1].GetComponent<Image>().sprite);
         Assert.True(e.botonesPlayer[0].GetComponent<Button>().enabled);
+        // The roll can leave the AI destroyed, and then it picks nothing: the picks below are
+        // checked on an AI with its arms broken, which the screen picks for again each frame.
+        gm.infoContrincante.robot.vidaAhora = new float[] { 5, 0, 5 };
 
         e.Ataque3(); e.Parte1();
         e.CambiarSeleccion(4);

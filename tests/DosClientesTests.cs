@@ -80,7 +80,8 @@ public static class Cliente
                 typeof(Contendiente).GetField("showOnGui", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(mio, true);
                 UnityHost.RunFrame();
                 return string.Join(";", GUILayout.Labels);
-            case "oponentes": return string.Join(",", GameObject.Find("RobotVS").GetComponent<RobotVS>().Oponentes.Select(o => o.jugadorOponente.nick));
+            case "oponentes": return string.Join(",", GameObject.Find("RobotVS").GetComponent<RobotVS>().Oponentes.Select(o => o.jugadorOponente.nick).Distinct());
+            case "idPhoton": return PhotonNetwork.player.ID.ToString();
         }
         throw new ArgumentException(que);
     }
@@ -188,9 +189,9 @@ public class DosClientesTests : Mundo
 
         // Job 11: RobotVS registers with every client in the room.
         b.Hacer("robotvs", "0"); a.Hacer("robotvs", "0");
-        Ambos(() => b.Leer("oponentes") != "", 5);
-        Assert.Equal(a.Leer("oponentes"), b.Leer("oponentes"));
-        Assert.Contains(nickA, b.Leer("oponentes").Split(',').Concat(a.Leer("oponentes").Split(',')));
+        // The view's owner is the client with the lowest Photon id, whichever joined first.
+        string dueño = int.Parse(a.Leer("idPhoton")) < int.Parse(b.Leer("idPhoton")) ? nickA : nickB;
+        Ambos(() => a.Leer("oponentes") == dueño && b.Leer("oponentes") == dueño, 5);
 
         a.Hacer("solicitar");
         Ambos(() => b.Leer("solicitud") == nickA);
