@@ -216,20 +216,19 @@ public class DosClientesTests : Mundo
             a.Hacer("elegir", eligeA);
             b.Hacer("elegir", eligeB);
             Ambos(null, 0.2f);
-            a.Hacer("confirmar");
-            Ambos(() => b.Leer("rival") == a.Leer("propias"), 10);
-            b.Hacer("aceptados"); a.Hacer("aceptados");
+            // Start opens on both only once both have confirmed.
+            Confirmar(a, b, "False");
+            Confirmar(b, a, "True");
+        }
+        void Confirmar(Copia quien, Copia otro, string inicio)
+        {
+            quien.Hacer("confirmar");
+            Ambos(() => otro.Leer("rival") == quien.Leer("propias"), 10);
+            otro.Hacer("aceptados"); quien.Hacer("aceptados");
             Ambos(null, 1.5f);
-            b.Hacer("aceptados"); a.Hacer("aceptados");
-            Assert.Equal("False", b.Leer("inicio"));
-            Assert.Equal("False", a.Leer("inicio"));
-            b.Hacer("confirmar");
-            Ambos(() => a.Leer("rival") == b.Leer("propias"), 10);
-            a.Hacer("aceptados"); b.Hacer("aceptados");
-            Ambos(null, 1.5f);
-            a.Hacer("aceptados"); b.Hacer("aceptados");
-            Assert.Equal("True", a.Leer("inicio"));
-            Assert.Equal("True", b.Leer("inicio"));
+            otro.Hacer("aceptados"); quien.Hacer("aceptados");
+            Assert.Equal(inicio, otro.Leer("inicio"));
+            Assert.Equal(inicio, quien.Leer("inicio"));
         }
         Intercambio("aAcBbC", "aAbCaB");
         Assert.Equal("cabeza-cabeza:1,piernas-brazos:3,brazos-piernas:2", a.Leer("propias"));
