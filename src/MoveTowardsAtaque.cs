@@ -33,20 +33,16 @@ public class MoveTowardsAtaque : StateMachineBehaviour {
 
 			Debug.Log("======" +obj2+"/"+obj+"/"+puntoReajuste2);
 			posicion = GameObject.Find(obj2 +"/"+ obj +"/"+ puntoReajuste2).transform.position;
-
-			// The projectile is a child of the animator's parent; Transform.Find sees it while inactive.
-			if((int)animator.GetFloat ("AttackType")==2){
-				proyectil = animator.transform.parent.Find(particulaProyectil).gameObject;
-				proyectil.SetActive(true);
-			}
 		
 		}else{
 
 			posicion = GameObject.Find(obj+"/"+puntoReajuste2).transform.position;
-			if((int)animator.GetFloat ("AttackType")==2){
-				proyectil = animator.transform.parent.Find(particulaProyectil).gameObject;
-				proyectil.SetActive(true);
-			}
+		}
+
+		// The projectile is a child of the animator's parent; Transform.Find sees it while inactive.
+		if((int)animator.GetFloat ("AttackType")==2){
+			proyectil = animator.transform.parent.Find(particulaProyectil).gameObject;
+			proyectil.SetActive(true);
 		}
 		
 
