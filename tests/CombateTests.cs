@@ -61,7 +61,6 @@ public class CombateTests : Mundo
         Assert.Equal(6, e.faseDeSeleccion);
         Assert.Same(e.IconoAtaqueCabeza, e.secuencia1Button[0].image.sprite);
         Assert.Same(e.IconoDefensaBrazos, e.secuencia3Button[1].image.sprite);
-        var local = gm.infocombate.secuenciaCombate.jugadorLocal;
         Assert.Equal(new[] { "cabeza-cabeza:1", "brazos-piernas:2", "cabeza-brazos:1" }, Enumerable.Range(0, 3).Select(i => gm.infocombate.SecToStr(1, i)));
         foreach (var a in gm.infocombate.secuenciaCombate.jugadorRemoto)
         {

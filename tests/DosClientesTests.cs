@@ -70,7 +70,7 @@ public static class Cliente
             case "etiquetas":
                 var p = envio.pre;
                 return string.Join("|", new[] { p.infoCabezaEnemigo, p.infoBrazosEnemigo, p.infoPiernasEnemigo }.SelectMany(t => t).Select(t => t.text));
-            case "estado": return Leer("propias") + " # " + Leer("rival") + " # " + envio.sec1 + " # " + envio.pre.faseDeSeleccion + "|" + c.idAsalto + "|" + (envio ? envio.idParse : "") + "|" + Application.loadedLevelName;
+            case "estado": return Leer("propias") + " # " + Leer("rival") + " # " + envio.sec1 + " # " + envio.pre.faseDeSeleccion + "|" + c.idAsalto + "|" + Leer("fila") + "|" + Application.loadedLevelName;
             case "inicio": return envio.irBatalla.interactable.ToString();
             case "rival": return string.Join(",", Enumerable.Range(0, 3).Select(i => c.SecToStr(2, i)));
             case "propias": return string.Join(",", Enumerable.Range(0, 3).Select(i => c.SecToStr(1, i)));
@@ -111,7 +111,7 @@ public static class Cliente
                 go.AddComponent<RobotVS>();
                 var vista = go.GetComponent<PhotonView>();
                 vista.viewID = 900;
-                vista.ownerId = PhotonNetwork.playerList.Min(p => p.ID) + int.Parse(arg);
+                vista.ownerId = PhotonNetwork.playerList.Min(p => p.ID);
                 go.SetActive(true);
                 break;
         }
@@ -188,7 +188,7 @@ public class DosClientesTests : Mundo
         Assert.Contains(idA + "|" + nickA + "|cxySbqAXzs|", a.Leer("gui"));
 
         // Job 11: RobotVS registers with every client in the room.
-        b.Hacer("robotvs", "0"); a.Hacer("robotvs", "0");
+        b.Hacer("robotvs"); a.Hacer("robotvs");
         // The view's owner is the client with the lowest Photon id, whichever joined first.
         string dueño = int.Parse(a.Leer("idPhoton")) < int.Parse(b.Leer("idPhoton")) ? nickA : nickB;
         Ambos(() => a.Leer("oponentes") == dueño && b.Leer("oponentes") == dueño, 5);
