@@ -128,7 +128,9 @@ public class PresentacionTests : Mundo
         Assert.True(proy.transform.position.x > 0 && proy.transform.position.x < 2);
         Esperar(() => proy.particleExplosion.activeSelf, 1);
         Assert.False(proy.particleProyectil.activeSelf);
-        Cerca(destino.position, proy.transform.position);
+        // Proyectil.Update's own rule: it explodes within 0.001 of the target, with no snap to it.
+        var distancia = Vector3.Distance(destino.position, proy.transform.position);
+        Assert.True(distancia < 0.001, "d=" + distancia);
         Esperar(() => !proyGo.activeSelf, 1);
         Cerca(Vector3.zero, proy.transform.position);
         Assert.True(proy.particleProyectil.activeSelf && !proy.particleExplosion.activeSelf);
