@@ -1,4 +1,5 @@
 using System.IO;
+using System.Globalization;
 using UnityEngine;
 
 public class CargarRobots : MonoBehaviour
@@ -67,35 +68,35 @@ public class CargarRobots : MonoBehaviour
 			idRobot1 = limpiado1 [1];
 			nombre1 = limpiado1 [3];
 			prefabName1 = limpiado1 [5];
-			// float.Parse follows the device's current culture for the decimal separator.
-			stat1AtaqueR1 = float.Parse (limpiado1 [7]);
-			stat2AtaqueR1 = float.Parse (limpiado1 [9]);
-			stat3AtaqueR1 = float.Parse (limpiado1 [11]);
-			stat1DefensaR1 = float.Parse (limpiado1 [13]);
-			stat2DefensaR1 = float.Parse (limpiado1 [15]);
-			stat3DefensaR1 = float.Parse (limpiado1 [17]);
+			// The files keep a decimal point whatever the device's culture, as TratamientoDeDatos writes them.
+			stat1AtaqueR1 = float.Parse (limpiado1 [7], CultureInfo.InvariantCulture);
+			stat2AtaqueR1 = float.Parse (limpiado1 [9], CultureInfo.InvariantCulture);
+			stat3AtaqueR1 = float.Parse (limpiado1 [11], CultureInfo.InvariantCulture);
+			stat1DefensaR1 = float.Parse (limpiado1 [13], CultureInfo.InvariantCulture);
+			stat2DefensaR1 = float.Parse (limpiado1 [15], CultureInfo.InvariantCulture);
+			stat3DefensaR1 = float.Parse (limpiado1 [17], CultureInfo.InvariantCulture);
 			break;
 		case 2:
 			idRobot2 = limpiado1 [1];
 			nombre2 = limpiado1 [3];
 			prefabName2 = limpiado1 [5];
-			stat1AtaqueR2 = float.Parse (limpiado1 [7]);
-			stat2AtaqueR2 = float.Parse (limpiado1 [9]);
-			stat3AtaqueR2 = float.Parse (limpiado1 [11]);
-			stat1DefensaR2 = float.Parse (limpiado1 [13]);
-			stat2DefensaR2 = float.Parse (limpiado1 [15]);
-			stat3DefensaR2 = float.Parse (limpiado1 [17]);
+			stat1AtaqueR2 = float.Parse (limpiado1 [7], CultureInfo.InvariantCulture);
+			stat2AtaqueR2 = float.Parse (limpiado1 [9], CultureInfo.InvariantCulture);
+			stat3AtaqueR2 = float.Parse (limpiado1 [11], CultureInfo.InvariantCulture);
+			stat1DefensaR2 = float.Parse (limpiado1 [13], CultureInfo.InvariantCulture);
+			stat2DefensaR2 = float.Parse (limpiado1 [15], CultureInfo.InvariantCulture);
+			stat3DefensaR2 = float.Parse (limpiado1 [17], CultureInfo.InvariantCulture);
 			break;
 		case 3:
 			idRobot3 = limpiado1 [1];
 			nombre3 = limpiado1 [3];
 			prefabName3 = limpiado1 [5];
-			stat1AtaqueR3 = float.Parse (limpiado1 [7]);
-			stat2AtaqueR3 = float.Parse (limpiado1 [9]);
-			stat3AtaqueR3 = float.Parse (limpiado1 [11]);
-			stat1DefensaR3 = float.Parse (limpiado1 [13]);
-			stat2DefensaR3 = float.Parse (limpiado1 [15]);
-			stat3DefensaR3 = float.Parse (limpiado1 [17]);
+			stat1AtaqueR3 = float.Parse (limpiado1 [7], CultureInfo.InvariantCulture);
+			stat2AtaqueR3 = float.Parse (limpiado1 [9], CultureInfo.InvariantCulture);
+			stat3AtaqueR3 = float.Parse (limpiado1 [11], CultureInfo.InvariantCulture);
+			stat1DefensaR3 = float.Parse (limpiado1 [13], CultureInfo.InvariantCulture);
+			stat2DefensaR3 = float.Parse (limpiado1 [15], CultureInfo.InvariantCulture);
+			stat3DefensaR3 = float.Parse (limpiado1 [17], CultureInfo.InvariantCulture);
 			break;
 		}
 	}

@@ -1,4 +1,5 @@
 using System.IO;
+using System.Globalization;
 using UnityEngine;
 using Parse;
 /// <summary>
@@ -73,11 +74,15 @@ public class DatosEnemigo : MonoBehaviour
 		var query = ParseObject.GetQuery ("Usuario");
 
 		// These fields are filled only when the query completes, after this method has returned.
+		// nombreRobot goes last: Update takes it as the sign that the stats are in.
 		query.GetAsync (id).ContinueWith (t =>
 				{
+					if (t.IsFaulted) {
+						Debug.LogError ("No se pudo leer el enemigo " + id + ": " + t.Exception.InnerException.Message);
+						return;
+					}
 					ParseObject usuarioSeleccionado = t.Result;
 					nombreUsuario = usuarioSeleccionado.Get<string> ("User");
-					nombreRobot = usuarioSeleccionado.Get<string> ("RobotNombre");
 					vidaActualEnemyP1 = usuarioSeleccionado.Get<float> ("VidaActualP1");
 					vidaActualEnemyP2 = usuarioSeleccionado.Get<float> ("VidaActualP2");
 					vidaActualEnemyP3 = usuarioSeleccionado.Get<float> ("VidaActualP3");
@@ -87,6 +92,7 @@ public class DatosEnemigo : MonoBehaviour
 					stat1AtaqueEnemy = usuarioSeleccionado.Get<float> ("Stat1Ataque");
 					stat2AtaqueEnemy = usuarioSeleccionado.Get<float> ("Stat2Ataque");
 					stat3AtaqueEnemy = usuarioSeleccionado.Get<float> ("Stat3Ataque");
+					nombreRobot = usuarioSeleccionado.Get<string> ("RobotNombre");
 				});
 	}
 
@@ -99,12 +105,12 @@ public class DatosEnemigo : MonoBehaviour
 			string json = leerRobot.ReadToEnd (); //Leer guardado en txt
 			limpiado1 = json.Split ('"');
 			limpiado2 = json.Split ('*');
-			stat1AtaqueRobotEnemy = float.Parse (limpiado1 [7]);
-			stat2AtaqueRobotEnemy = float.Parse (limpiado1 [9]);
-			stat3AtaqueRobotEnemy = float.Parse (limpiado1 [11]);
-			stat1DefensaRobotEnemy = float.Parse (limpiado1 [13]);
-			stat2DefensaRobotEnemy = float.Parse (limpiado1 [15]);
-			stat3DefensaRobotEnemy = float.Parse (limpiado1 [17]);
+			stat1AtaqueRobotEnemy = float.Parse (limpiado1 [7], CultureInfo.InvariantCulture);
+			stat2AtaqueRobotEnemy = float.Parse (limpiado1 [9], CultureInfo.InvariantCulture);
+			stat3AtaqueRobotEnemy = float.Parse (limpiado1 [11], CultureInfo.InvariantCulture);
+			stat1DefensaRobotEnemy = float.Parse (limpiado1 [13], CultureInfo.InvariantCulture);
+			stat2DefensaRobotEnemy = float.Parse (limpiado1 [15], CultureInfo.InvariantCulture);
+			stat3DefensaRobotEnemy = float.Parse (limpiado1 [17], CultureInfo.InvariantCulture);
 		}
 	}
 

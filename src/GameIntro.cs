@@ -16,6 +16,7 @@ public class GameIntro : MonoBehaviour {
 	public Image logoDorneNia;
 	public Image logoRobotSaga;
 	bool secondLogoActivated = false;
+	bool toqueAnterior = false;
 
 	// Use this for initialization
 	void Start () {
@@ -38,15 +39,16 @@ public class GameIntro : MonoBehaviour {
 				LoadMainMenu();
 		}
 		
-		// A single touch skips ahead. It is checked every frame, so a touch held past the second
-		// logo also loads the menu.
-		if (Input.touchCount == 1) 
+		// A single touch skips ahead once: a finger held down over several frames counts only in
+		// the frame it touched.
+		if (Input.touchCount == 1 && !toqueAnterior) 
 		{
 			if (!secondLogoActivated)
 				NextLogo();
 			else
 				LoadMainMenu();
 		}
+		toqueAnterior = Input.touchCount > 0;
 	}
 	public void NextLogo()
 	{

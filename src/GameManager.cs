@@ -127,11 +127,12 @@ public class GameManager : MonoBehaviour
         //Para estar seguro que no se hacen copias of course xDD
         if (_instance == null) {
             // The first GameManager to wake becomes the instance and lives across scene loads. Any
-            // later copy is destroyed.
+            // later copy is destroyed and stops here, leaving the instance's helpers where they are.
             _instance = this;
             DontDestroyOnLoad(this.gameObject);
         } else {
             Destroy(this.gameObject);
+            return;
         }
         // The name is forced so the object has the same name whether it came from the scene or
         // from the Instance getter.

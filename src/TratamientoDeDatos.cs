@@ -2,6 +2,7 @@ using UnityEngine;
 using Parse;
 using System;
 using System.IO;
+using System.Globalization;
 using System.Collections.Generic;
 using System.Linq;
 public class TratamientoDeDatos : MonoBehaviour
@@ -143,8 +144,8 @@ public class TratamientoDeDatos : MonoBehaviour
         VidaP2ActualInterpretada = vidaActualP2;
         VidaP3ActualInterpretada = vidaActualP3;
         vidaP1TotalInterpretada = defensa1Interpretado;
-        vidaP2TotalInterpretada = defensa3Interpretado;
-        vidaP3TotalInterpretada = defensa2Interpretado;
+        vidaP2TotalInterpretada = defensa2Interpretado;
+        vidaP3TotalInterpretada = defensa3Interpretado;
 
     }
 
@@ -295,7 +296,7 @@ public class TratamientoDeDatos : MonoBehaviour
                 Debug.Log(id);
                 devolverId = Usuario.ObjectId;
                 return devolverId;
-            });
+            }).Wait();
         }
         return devolverId;
     }
@@ -353,7 +354,7 @@ public class TratamientoDeDatos : MonoBehaviour
         sw.WriteLine("[*ban*:\"" + ban + "\"],");
         sw.WriteLine("[*monedasUsadas*:\"" + monedasUsadas + "\"],");
         sw.WriteLine("[*monedasActuales*:\"" + monedasActuales + "\"],");
-        sw.WriteLine("[*experiencia*:\"" + experiencia + "\"],");
+        sw.WriteLine("[*experiencia*:\"" + experiencia.ToString(CultureInfo.InvariantCulture) + "\"],");
         sw.WriteLine("[*robotNombre*:\"" + nombreRobot + "\"],");
         sw.WriteLine("[*robotId*:\"" + robotId + "\"],");
         sw.WriteLine("[*skinId*:\"" + skinId + "\"],");
@@ -361,22 +362,22 @@ public class TratamientoDeDatos : MonoBehaviour
 
         sw.WriteLine("{");
         sw.WriteLine("-vida-");
-        sw.WriteLine("[*vidaActualP1*:\"" + vidaActualP1 + "\"],");
-        sw.WriteLine("[*vidaActualP2*:\"" + vidaActualP2 + "\"],");
-        sw.WriteLine("[*vidaActualP3*:\"" + vidaActualP3 + "\"],");
-        sw.WriteLine("[*vidaTotalP1*:\"" + vidaTotalP1 + "\"],");
-        sw.WriteLine("[*vidaTotalP2*:\"" + vidaTotalP2 + "\"],");
-        sw.WriteLine("[*vidaTotalP3*:\"" + vidaTotalP3 + "\"],");
+        sw.WriteLine("[*vidaActualP1*:\"" + vidaActualP1.ToString(CultureInfo.InvariantCulture) + "\"],");
+        sw.WriteLine("[*vidaActualP2*:\"" + vidaActualP2.ToString(CultureInfo.InvariantCulture) + "\"],");
+        sw.WriteLine("[*vidaActualP3*:\"" + vidaActualP3.ToString(CultureInfo.InvariantCulture) + "\"],");
+        sw.WriteLine("[*vidaTotalP1*:\"" + vidaTotalP1.ToString(CultureInfo.InvariantCulture) + "\"],");
+        sw.WriteLine("[*vidaTotalP2*:\"" + vidaTotalP2.ToString(CultureInfo.InvariantCulture) + "\"],");
+        sw.WriteLine("[*vidaTotalP3*:\"" + vidaTotalP3.ToString(CultureInfo.InvariantCulture) + "\"],");
         sw.WriteLine("},");
 
         sw.WriteLine("{");
         sw.WriteLine("-stats-");
-        sw.WriteLine("[*stat1Ataque*:\"" + stat1Ataque + "\"],");
-        sw.WriteLine("[*stat2Ataque*:\"" + stat2Ataque + "\"],");
-        sw.WriteLine("[*stat3Ataque*:\"" + stat3Ataque + "\"],");
-        sw.WriteLine("[*stat1Defensa*:\"" + stat1Defensa + "\"],");
-        sw.WriteLine("[*stat2Defensa*:\"" + stat2Defensa + "\"],");
-        sw.WriteLine("[*stat3Defensa*:\"" + stat3Defensa + "\"],");
+        sw.WriteLine("[*stat1Ataque*:\"" + stat1Ataque.ToString(CultureInfo.InvariantCulture) + "\"],");
+        sw.WriteLine("[*stat2Ataque*:\"" + stat2Ataque.ToString(CultureInfo.InvariantCulture) + "\"],");
+        sw.WriteLine("[*stat3Ataque*:\"" + stat3Ataque.ToString(CultureInfo.InvariantCulture) + "\"],");
+        sw.WriteLine("[*stat1Defensa*:\"" + stat1Defensa.ToString(CultureInfo.InvariantCulture) + "\"],");
+        sw.WriteLine("[*stat2Defensa*:\"" + stat2Defensa.ToString(CultureInfo.InvariantCulture) + "\"],");
+        sw.WriteLine("[*stat3Defensa*:\"" + stat3Defensa.ToString(CultureInfo.InvariantCulture) + "\"],");
         sw.WriteLine("},");
 
         sw.WriteLine("{");
@@ -391,6 +392,8 @@ public class TratamientoDeDatos : MonoBehaviour
     public void LeerLocalData()
     {
         localData = new Dictionary<string, string>();
+        Valor.Clear();
+        NombreDelValor.Clear();
         using (StreamReader sr = new StreamReader(Application.persistentDataPath + "/write.txt"))
         {
             string leerTodo = sr.ReadToEnd();
@@ -427,21 +430,21 @@ public class TratamientoDeDatos : MonoBehaviour
 
         monedasUsadas = int.Parse(localData.FirstOrDefault(z => z.Key == "monedasUsadas").Value);
         monedasActuales = int.Parse(localData.FirstOrDefault(z => z.Key == "monedasActuales").Value);
-        experiencia = float.Parse(localData.FirstOrDefault(z => z.Key == "experiencia").Value);
+        experiencia = float.Parse(localData.FirstOrDefault(z => z.Key == "experiencia").Value, CultureInfo.InvariantCulture);
         robotId = int.Parse(localData.FirstOrDefault(z => z.Key == "robotId").Value);
         skinId = int.Parse(localData.FirstOrDefault(z => z.Key == "skinId").Value);
-        stat1Ataque = float.Parse(localData.FirstOrDefault(z => z.Key == "stat1Ataque").Value);
-        stat2Ataque = float.Parse(localData.FirstOrDefault(z => z.Key == "stat2Ataque").Value);
-        stat3Ataque = float.Parse(localData.FirstOrDefault(z => z.Key == "stat3Ataque").Value);
-        stat1Defensa = float.Parse(localData.FirstOrDefault(z => z.Key == "stat1Defensa").Value);
-        stat2Defensa = float.Parse(localData.FirstOrDefault(z => z.Key == "stat2Defensa").Value);
-        stat3Defensa = float.Parse(localData.FirstOrDefault(z => z.Key == "stat3Defensa").Value);
-        vidaTotalP1 = float.Parse(localData.FirstOrDefault(z => z.Key == "vidaTotalP1").Value);
-        vidaTotalP2 = float.Parse(localData.FirstOrDefault(z => z.Key == "vidaTotalP2").Value);
-        vidaTotalP3 = float.Parse(localData.FirstOrDefault(z => z.Key == "vidaTotalP3").Value);
-        vidaActualP1 = float.Parse(localData.FirstOrDefault(z => z.Key == "vidaActualP1").Value);
-        vidaActualP2 = float.Parse(localData.FirstOrDefault(z => z.Key == "vidaActualP2").Value);
-        vidaActualP3 = float.Parse(localData.FirstOrDefault(z => z.Key == "vidaActualP3").Value);
+        stat1Ataque = float.Parse(localData.FirstOrDefault(z => z.Key == "stat1Ataque").Value, CultureInfo.InvariantCulture);
+        stat2Ataque = float.Parse(localData.FirstOrDefault(z => z.Key == "stat2Ataque").Value, CultureInfo.InvariantCulture);
+        stat3Ataque = float.Parse(localData.FirstOrDefault(z => z.Key == "stat3Ataque").Value, CultureInfo.InvariantCulture);
+        stat1Defensa = float.Parse(localData.FirstOrDefault(z => z.Key == "stat1Defensa").Value, CultureInfo.InvariantCulture);
+        stat2Defensa = float.Parse(localData.FirstOrDefault(z => z.Key == "stat2Defensa").Value, CultureInfo.InvariantCulture);
+        stat3Defensa = float.Parse(localData.FirstOrDefault(z => z.Key == "stat3Defensa").Value, CultureInfo.InvariantCulture);
+        vidaTotalP1 = float.Parse(localData.FirstOrDefault(z => z.Key == "vidaTotalP1").Value, CultureInfo.InvariantCulture);
+        vidaTotalP2 = float.Parse(localData.FirstOrDefault(z => z.Key == "vidaTotalP2").Value, CultureInfo.InvariantCulture);
+        vidaTotalP3 = float.Parse(localData.FirstOrDefault(z => z.Key == "vidaTotalP3").Value, CultureInfo.InvariantCulture);
+        vidaActualP1 = float.Parse(localData.FirstOrDefault(z => z.Key == "vidaActualP1").Value, CultureInfo.InvariantCulture);
+        vidaActualP2 = float.Parse(localData.FirstOrDefault(z => z.Key == "vidaActualP2").Value, CultureInfo.InvariantCulture);
+        vidaActualP3 = float.Parse(localData.FirstOrDefault(z => z.Key == "vidaActualP3").Value, CultureInfo.InvariantCulture);
         ganadas = int.Parse(localData.FirstOrDefault(z => z.Key == "ganadas").Value);
         perdidas = int.Parse(localData.FirstOrDefault(z => z.Key == "perdidas").Value);
         ganadasPro = int.Parse(localData.FirstOrDefault(z => z.Key == "ganadasPro").Value);
@@ -506,12 +509,12 @@ public class TratamientoDeDatos : MonoBehaviour
         sw.WriteLine("{");
         sw.WriteLine("-Stats-");
         sw.WriteLine("[*prefabName*:\"" + prefabName + "\"],");
-        sw.WriteLine("[*stat1Ataque*:\"" + stat1AtaqueR + "\"],");
-        sw.WriteLine("[*stat2Ataque*:\"" + stat2AtaqueR + "\"],");
-        sw.WriteLine("[*stat3Ataque*:\"" + stat3AtaqueR + "\"],");
-        sw.WriteLine("[*stat1Defensa*:\"" + stat1DefensaR + "\"],");
-        sw.WriteLine("[*stat2Defensa*:\"" + stat2DefensaR + "\"],");
-        sw.WriteLine("[*stat3Defensa*:\"" + stat3DefensaR + "\"],");
+        sw.WriteLine("[*stat1Ataque*:\"" + stat1AtaqueR.ToString(CultureInfo.InvariantCulture) + "\"],");
+        sw.WriteLine("[*stat2Ataque*:\"" + stat2AtaqueR.ToString(CultureInfo.InvariantCulture) + "\"],");
+        sw.WriteLine("[*stat3Ataque*:\"" + stat3AtaqueR.ToString(CultureInfo.InvariantCulture) + "\"],");
+        sw.WriteLine("[*stat1Defensa*:\"" + stat1DefensaR.ToString(CultureInfo.InvariantCulture) + "\"],");
+        sw.WriteLine("[*stat2Defensa*:\"" + stat2DefensaR.ToString(CultureInfo.InvariantCulture) + "\"],");
+        sw.WriteLine("[*stat3Defensa*:\"" + stat3DefensaR.ToString(CultureInfo.InvariantCulture) + "\"],");
         sw.WriteLine("},");
         sw.Close();
     }
@@ -553,12 +556,12 @@ public class TratamientoDeDatos : MonoBehaviour
                 sw.WriteLine("{");
                  sw.WriteLine("-Stats-");
                  sw.WriteLine("[*prefabName*:\"" + prefabNameP + "\"],");
-                 sw.WriteLine("[*stat1Ataque*:\"" + stat1AtaqueRP + "\"],");
-                 sw.WriteLine("[*stat2Ataque*:\"" + stat2AtaqueRP + "\"],");
-                 sw.WriteLine("[*stat3Ataque*:\"" + stat3AtaqueRP + "\"],");
-                 sw.WriteLine("[*stat1Defensa*:\"" + stat1DefensaRP + "\"],");
-                 sw.WriteLine("[*stat2Defensa*:\"" + stat2DefensaRP + "\"],");
-                 sw.WriteLine("[*stat3Defensa*:\"" + stat3DefensaRP + "\"],");
+                 sw.WriteLine("[*stat1Ataque*:\"" + stat1AtaqueRP.ToString(CultureInfo.InvariantCulture) + "\"],");
+                 sw.WriteLine("[*stat2Ataque*:\"" + stat2AtaqueRP.ToString(CultureInfo.InvariantCulture) + "\"],");
+                 sw.WriteLine("[*stat3Ataque*:\"" + stat3AtaqueRP.ToString(CultureInfo.InvariantCulture) + "\"],");
+                 sw.WriteLine("[*stat1Defensa*:\"" + stat1DefensaRP.ToString(CultureInfo.InvariantCulture) + "\"],");
+                 sw.WriteLine("[*stat2Defensa*:\"" + stat2DefensaRP.ToString(CultureInfo.InvariantCulture) + "\"],");
+                 sw.WriteLine("[*stat3Defensa*:\"" + stat3DefensaRP.ToString(CultureInfo.InvariantCulture) + "\"],");
                  sw.WriteLine("},");
                  sw.Close();
             } 	       
@@ -591,12 +594,12 @@ public class TratamientoDeDatos : MonoBehaviour
         idRobot = localDataRobot.FirstOrDefault(x => x.Key == "idRobot").Value;
         nombre = localDataRobot.FirstOrDefault(x => x.Key == "Nombre").Value;
         prefabName = localDataRobot.FirstOrDefault(x => x.Key == "prefabName").Value;
-        stat1AtaqueR = float.Parse(localDataRobot.FirstOrDefault(z => z.Key == "stat1Ataque").Value);
-        stat2AtaqueR = float.Parse(localDataRobot.FirstOrDefault(z => z.Key == "stat2Ataque").Value);
-        stat3AtaqueR = float.Parse(localDataRobot.FirstOrDefault(z => z.Key == "stat3Ataque").Value);
-        stat1DefensaR = float.Parse(localDataRobot.FirstOrDefault(z => z.Key == "stat1Defensa").Value);
-        stat2DefensaR = float.Parse(localDataRobot.FirstOrDefault(z => z.Key == "stat2Defensa").Value);
-        stat3DefensaR = float.Parse(localDataRobot.FirstOrDefault(z => z.Key == "stat3Defensa").Value);
+        stat1AtaqueR = float.Parse(localDataRobot.FirstOrDefault(z => z.Key == "stat1Ataque").Value, CultureInfo.InvariantCulture);
+        stat2AtaqueR = float.Parse(localDataRobot.FirstOrDefault(z => z.Key == "stat2Ataque").Value, CultureInfo.InvariantCulture);
+        stat3AtaqueR = float.Parse(localDataRobot.FirstOrDefault(z => z.Key == "stat3Ataque").Value, CultureInfo.InvariantCulture);
+        stat1DefensaR = float.Parse(localDataRobot.FirstOrDefault(z => z.Key == "stat1Defensa").Value, CultureInfo.InvariantCulture);
+        stat2DefensaR = float.Parse(localDataRobot.FirstOrDefault(z => z.Key == "stat2Defensa").Value, CultureInfo.InvariantCulture);
+        stat3DefensaR = float.Parse(localDataRobot.FirstOrDefault(z => z.Key == "stat3Defensa").Value, CultureInfo.InvariantCulture);
     }
     public void CalcularRatio()
     { 

@@ -1,6 +1,7 @@
 // Test helpers: each test starts from a reset world, a fresh data folder and a GameManager whose
 // connectivity probe points at the local Parse Server (started by server/start).
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -59,6 +60,26 @@ public abstract class Mundo : IDisposable
     /// <summary>The newest Batallas row with this round id: the one its host created last.</summary>
     public static string FilaMasNueva(string idCustom) =>
         Parse.ParseObject.GetQuery("Batallas").WhereEqualTo("idCustom", idCustom).OrderByDescending("createdAt").FirstAsync().Result.ObjectId;
+
+    /// <summary>How many Batallas rows made since a moment carry this round id, counted by Parse Server.</summary>
+    public static int Filas(string idCustom, DateTime desde)
+    {
+        using var http = new System.Net.Http.HttpClient();
+        var createdAt = new Dictionary<string, object> { ["$gte"] = new { __type = "Date", iso = desde.ToUniversalTime().ToString("yyyy-MM-ddTHH:mm:ss.fffZ") } };
+        var pedido = new System.Net.Http.HttpRequestMessage(System.Net.Http.HttpMethod.Get, "http://127.0.0.1:1337/parse/classes/Batallas?count=1&limit=0&where="
+            + Uri.EscapeDataString(System.Text.Json.JsonSerializer.Serialize(new { idCustom, createdAt })));
+        pedido.Headers.Add("X-Parse-Application-Id", "juegoRobots");
+        using var respuesta = http.Send(pedido);
+        return System.Text.Json.JsonDocument.Parse(respuesta.Content.ReadAsStream()).RootElement.GetProperty("count").GetInt32();
+    }
+
+    /// <summary>Runs a step on a device whose culture writes decimals with a comma.</summary>
+    public static void ConComa(Action paso)
+    {
+        var antes = System.Globalization.CultureInfo.CurrentCulture;
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("es-ES");
+        try { paso(); } finally { System.Globalization.CultureInfo.CurrentCulture = antes; }
+    }
 
     /// <summary>A player's click: a disabled or not interactable Button takes none.</summary>
     public static void Clic(GameObject boton)

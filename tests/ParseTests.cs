@@ -35,6 +35,15 @@ public class ParseTests : Mundo
         Assert.Contains("[*stat3Defensa*:\"45\"]", donk);
         Assert.Contains("[*stat3Defensa*:\"34\"]", lighter);
         Assert.Contains("[*Nombre*:\"Crasher\"]", Leer("Crasher.txt"));
+
+        // A stat with a decimal point reads the same on a device that writes decimals with a comma.
+        File.WriteAllText(Path.Combine(carpeta, "Donk.txt"), donk.Replace("\"12\"", "\"12.5\""));
+        ConComa(() =>
+        {
+            var cargar = Objeto<CargarRobots>();
+            UnityHost.RunFrame();
+            Assert.Equal(12.5f, cargar.stat1AtaqueR2);
+        });
     }
 
     static UpgradesManager Tienda() => GameObject.FindGameObjectWithTag("managerup")?.GetComponent<UpgradesManager>();
@@ -102,6 +111,7 @@ public class ParseTests : Mundo
         Assert.True(tienda.robot2.activeSelf);
         Assert.False(tienda.robot1.activeSelf);
         Assert.Equal(new float[] { 40, 35, 45 }, gm.infoUsuario.robot.vidaMaxima);
+        Assert.Equal(new float[] { 40, 35, 45 }, gm.infoUsuario.robot.VidaInterpretada);
 
         Esperar(() => Leer("write.txt").Contains(nombre) && !Leer("write.txt").Contains("[*id*:\"\"]"));
         var fila = ParseObject.GetQuery("Usuario").WhereEqualTo("User", nombre).FirstAsync().Result;
@@ -119,6 +129,7 @@ public class ParseTests : Mundo
     {
         var gm = CrearGameManager();
         DescargarRobots();
+        Assert.Equal("DemoUsr001", gm.tratamientosDB.DevolverIdRegistrada("UsuarioDemo"));
         var registro = new GameObject("Registro");
         registro.SetActive(false);
         registro.AddComponent<NuevoRegistro>().registrado = true;
@@ -153,6 +164,14 @@ public class ParseTests : Mundo
         Assert.Equal(new float[] { 40, 40, 40 }, info.robot.vidaMaxima);
         Assert.Equal(new float[] { 1, 2, 3 }, info.robot.ataque);
         Assert.Equal(45f, gm.tratamientosDB.stat3DefensaR);
+
+        // The scene's GameManager met again: the copy goes, the instance keeps its helpers.
+        var copia = new GameObject("GameManager").AddComponent<GameManager>();
+        UnityHost.RunFrame();
+        Assert.False(copia);
+        Assert.Same(gm, GameManager.Instance);
+        Assert.True(gm.tratamientosDB && gm.enemigoDB && gm.photonServer && gm.parse);
+        Assert.Same(gm.transform, gm.enemigoDB.transform.parent);
     }
 
     [Fact]
@@ -165,14 +184,20 @@ public class ParseTests : Mundo
         var gm = CrearGameManager();
         UnityHost.RunFrame();
         gm.infoUsuario.monetizacion.actuales = 777;
-        gm.infoUsuario.robot.vidaAhora[1] = 12;
-        Objeto<RefrescarAlStart>();
-        UnityHost.RunFrame();
-        Assert.Contains("[*monedasActuales*:\"777\"]", Leer("write.txt"));
-        Assert.Contains("[*vidaActualP2*:\"12\"]", Leer("write.txt"));
+        gm.infoUsuario.robot.vidaAhora[1] = 12.5f;
+        // On a device that writes decimals with a comma, the file keeps the point and reads back.
+        ConComa(() =>
+        {
+            Objeto<RefrescarAlStart>();
+            UnityHost.RunFrame();
+            Assert.Contains("[*monedasActuales*:\"777\"]", Leer("write.txt"));
+            Assert.Contains("[*vidaActualP2*:\"12.5\"]", Leer("write.txt"));
+            gm.tratamientosDB.LeerLocalData();
+            Assert.Equal(12.5f, gm.tratamientosDB.vidaActualP2);
+        });
         Esperar(() => Fila("Usuario", fila.ObjectId).ContainsKey("MonedasActuales"), 5);
         var guardada = Fila("Usuario", fila.ObjectId);
         Assert.Equal(777, guardada.Get<int>("MonedasActuales"));
-        Assert.Equal(12f, guardada.Get<float>("VidaActualP2"));
+        Assert.Equal(12.5f, guardada.Get<float>("VidaActualP2"));
     }
 }

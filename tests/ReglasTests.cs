@@ -35,7 +35,13 @@ public class ReglasTests : Mundo
         UnityHost.RunFrame();
         Assert.True(intro.logoRobotSaga.enabled);
         Assert.False(intro.logoDorneNia.enabled);
+        // The finger held down is still that one touch: the second logo stays.
         UnityHost.RunFrame();
+        UnityHost.RunFrame();
+        Assert.Equal("", Application.loadedLevelName);
+        UnityHost.TouchCount = 0;
+        UnityHost.RunFrame();
+        UnityHost.TouchCount = 1;
         UnityHost.RunFrame();
         Assert.Equal("MainMenu", Application.loadedLevelName);
     }
