@@ -62,6 +62,7 @@ public class BattleManager : MonoBehaviour
 
 	int secuenciaActual = 0;
 	int cantidadSecuencias;
+	bool finAsaltoContado = false;
 
 	void Start()
 	{
@@ -96,9 +97,9 @@ public class BattleManager : MonoBehaviour
 		switch (estadoCombate) 
 		{
 		case EstadoCombate.cargandoDatos: 
-			// Keeps querying Parse every frame until the callback sets either flag; only one
-			// confirmed side is enough to advance.
-			if(!hoster && !enemy)
+			// Keeps querying Parse every frame until the callback has seen both sides confirmed;
+			// in training only the player confirms, as the AI has no client.
+			if(!hoster || (!enemy && !datosDeCombate.combateEntrenamiento))
 			{
 				LosDosHanAceptado();
 			}else
@@ -116,7 +117,7 @@ public class BattleManager : MonoBehaviour
 			animText.SetTrigger("Animate");
 			// Running the coroutine by name sets estadoCombate to reproduciendoSecuencia on its
 			// first step, so this case does not fire again on the next frame.
-			StartCoroutine("IniciarSecuencia",3);
+			StartCoroutine("IniciarSecuencia");
 			break;
 		case EstadoCombate.secuenciaFinalizada:
 			if(ComprobarFinDeCombate())
@@ -137,10 +138,14 @@ public class BattleManager : MonoBehaviour
 		case EstadoCombate.finDelAsalto:
 
 			infoText.text = "¡Fin del Asalto! \n Cargando...";
-			// finDelAsalto is never left in this class, so this increment and the Invoke repeat
-			// every frame until the scene loads.
-			datosDeCombate.asalto++;
-			Invoke("IrAPrecombate",pausa3);
+			// finDelAsalto is never left in this class: finAsaltoContado keeps the round from being
+			// counted and the load from being scheduled again on the frames until the scene loads.
+			if(!finAsaltoContado)
+			{
+				datosDeCombate.asalto++;
+				Invoke("IrAPrecombate",pausa3);
+				finAsaltoContado = true;
+			}
 			break;
 		case EstadoCombate.ganaJugadorLocal:		
 
@@ -348,7 +353,11 @@ public class BattleManager : MonoBehaviour
 	{
 		var query = ParseObject.GetQuery("Batallas").WhereEqualTo("idCustom",idCustom).OrderByDescending("createdAt");
 		query.FirstAsync().ContinueWith(t =>{
-		
+			if(t.IsFaulted)
+			{
+				Debug.LogError("No se encontro la batalla " + idCustom + ": " + t.Exception.InnerException.Message);
+				return;
+			}
 			var batalla =t.Result;
 			
 			

@@ -34,9 +34,9 @@ public class EnvioSecuencias : MonoBehaviour
 
         if (GameManager.Instance.infocombate.QueSoyEnCombate == QueSoy.Host)
         {
-            // Update also creates the room once through oneTime1, so a host gets a room here and
-            // again on its first frame.
+            // oneTime1 tells Update that the room is made, so a host gets one room for the round.
             CrearSalaDeCombateParse();
+            oneTime1 = true;
         }
 
         if(Application.loadedLevelName == "EscenaPreCombate")

@@ -378,21 +378,25 @@ public class EscenaPrecombate : MonoBehaviour {
 
 		if (SecuenciaIndividual[num].tag == "SlotSecuenciaAtaqueRellenado")
 		{
+			// Another slot picked while editing keeps the phase to go back to and unlights the first.
+			if (modoEdicion)
+				MarcoBotonoes[faseDeSeleccion].enabled = false;
+			else
+				faseDeSeleccionAntesDeEdicion = faseDeSeleccion;
 			MarcoBotonoes[num].enabled = true;
-			faseDeSeleccionAntesDeEdicion = faseDeSeleccion;
 			faseDeSeleccion = num;
 			modoEdicion = true;
 		}
 	}
 
-	//si faseDeSeleccion >= 5 a llegado al final del combate y copia los datos para enviarlos lego
+	//si faseDeSeleccion > 5 a llegado al final del combate y copia los datos para enviarlos lego
 	//si estamos en entrenamilmiento se generan los ataques de la IA
 	public void CopiarDatosAlScriptable()
 	{
 		#region Bucle de las secuancias del usuario y de la IA
-		// The player's picks are copied only once faseDeSeleccion reaches 5 or more. Before that,
-		// only the AI picks are generated.
-		if (faseDeSeleccion >= 5) 
+		// The player's picks are copied only once faseDeSeleccion passes 5, with the third target
+		// picked. Before that, only the AI picks are generated.
+		if (faseDeSeleccion > 5) 
 		{
 			
 			combateScriptable.secuenciaCombate.jugadorLocal[0].con_que_ataco 	= secuencia1[0];

@@ -265,11 +265,10 @@ public class NetworkManager : Photon.MonoBehaviour
                     }
                 }
 
-                // When the early return fires, totalocupadas is not updated and keeps its previous
-                // value.
+                // Past the last slot the copy stops, and totalocupadas counts the slots filled.
                 i++;
                 if (i > salasDisponiblesVS)
-                    return;
+                    break;
             }
             totalocupadas = i;
         }
@@ -427,13 +426,14 @@ public class NetworkManager : Photon.MonoBehaviour
                 InstancePhotonViewPrefab.GetComponent<Contendiente>().CuandoSeaDelMasterClientDestruyelo = true;
             }
 
-            // A master client with other players hands master to the first other player instead of
-            // leaving. In that branch LeaveRoom is not called, so the room stays joined.
+            // A master client with other players hands master to the first other player before
+            // leaving.
             if (PhotonNetwork.player.isMasterClient)
             {
                 if (PhotonNetwork.room.playerCount > 1)
                 {
                     PhotonNetwork.SetMasterClient(PhotonNetwork.otherPlayers[0]);
+                    PhotonNetwork.LeaveRoom();
                 }
                 else
                 {

@@ -111,10 +111,8 @@ public class RobotVS : Photon.MonoBehaviour
     void Registradme(float rating, string id, string name)
     {
         Debug.Log("Registradme ha sido llamado");
-        // opo's fields are written straight after construction, so jugadorOponente and
-        // robotOponente must be created by the Oponente constructor, and Oponentes must be
-        // non-null. Repeated calls add duplicate entries, because OnPhotonPlayerConnected
-        // registers again.
+        // jugadorOponente and robotOponente are structs, so opo's fields can be written straight
+        // after construction; Oponentes must be non-null.
         Oponente opo = new Oponente();
         opo.jugadorOponente.nick = name;
         opo.jugadorOponente.id = id;
@@ -154,10 +152,9 @@ public class RobotVS : Photon.MonoBehaviour
     void OnPhotonPlayerConnected(PhotonPlayer newPlayer)
     {
         Debug.Log("Player Conectado");
-        // Every new arrival makes this client register again with all players, so existing clients
-        // receive a repeated entry.
+        // Only the new arrival is told again; the players already in the room have this entry.
         if (this.myPhotonView != null)
-            this.myPhotonView.RPC("Registradme", PhotonTargets.All, Data.ratingMatchmaking,Usuario.id,Usuario.nick   );
+            this.myPhotonView.RPC("Registradme", newPlayer, Data.ratingMatchmaking,Usuario.id,Usuario.nick   );
     }
 
     void OnMasterClientSwitched()

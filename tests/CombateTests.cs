@@ -55,7 +55,13 @@ public class CombateTests : Mundo
         e.Ataque1();
         Assert.Equal(2, e.faseDeSeleccion);
         Assert.False(e.MarcoBotonoes[0].enabled);
-        e.Ataque2(); e.Parte3(); e.Ataque1(); e.Parte2();
+        string terceraAntes = gm.infocombate.SecToStr(1, 2);
+        e.Ataque2(); e.Parte3(); e.Ataque1();
+        // The third target not picked yet: nothing of the player's is copied to the combat data.
+        UnityHost.RunFrame();
+        Assert.Equal(5, e.faseDeSeleccion);
+        Assert.Equal(terceraAntes, gm.infocombate.SecToStr(1, 2));
+        e.Parte2();
         e.Ataque3();
         UnityHost.RunFrame();
         Assert.Equal(6, e.faseDeSeleccion);
@@ -107,6 +113,7 @@ public class CombateTests : Mundo
     BattleManager IrABatalla(GameManager gm)
     {
         Pantallas.Matchmaking();
+        var desde = System.DateTime.UtcNow;
         var envio = Pantallas.PreCombate();
         UnityHost.RunFrame();
         Elegir(envio.pre);
@@ -115,6 +122,8 @@ public class CombateTests : Mundo
         // As a player's pause does, the lookup comes to name the row the host made for this visit.
         UnityHost.Run(0.5f);
         Esperar(() => envio.idParse != "" && envio.idParse == FilaMasNueva(gm.infocombate.idAsalto));
+        // The host made one row for the round.
+        Assert.Equal(1, Filas(gm.infocombate.idAsalto, desde));
         // The round id names this player: training rows are not one id shared by every player.
         Assert.StartsWith(gm.infoUsuario.usuario.nick + "VS", gm.infocombate.idAsalto);
         envio.EnviarDatosDeCombate();
@@ -139,6 +148,8 @@ public class CombateTests : Mundo
         // The role an online visit to matchmaking leaves; training makes it Host again.
         gm.infocombate.QueSoyEnCombate = QueSoy.Pendiente;
         var bm = IrABatalla(gm);
+        // The end of the round waits a second before the scene loads: the round counts once.
+        bm.pausa3 = 1;
         Assert.Equal(QueSoy.Host, gm.infocombate.QueSoyEnCombate);
         gm.infoContrincante.robot.vidaAhora = new float[] { 20, 20, 20 };
         var textos = new System.Collections.Generic.List<string>();
@@ -153,7 +164,7 @@ public class CombateTests : Mundo
         Assert.Equal("¡Fin del Asalto! \n Cargando...", bm.infoText.text);
         Assert.Equal(new float[] { 25, 30, 23 }, gm.infoUsuario.robot.vidaAhora);
         Assert.Equal(new float[] { 20, 18, 20 }, gm.infoContrincante.robot.vidaAhora);
-        Assert.True(gm.infocombate.asalto >= 1);
+        Assert.Equal(1, gm.infocombate.asalto);
         Assert.Equal("Mio", bm.nombreJ1.text);
         Assert.Equal("IA", bm.nombreJ2.text);
     }

@@ -80,7 +80,8 @@ public static class Cliente
                 typeof(Contendiente).GetField("showOnGui", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(mio, true);
                 UnityHost.RunFrame();
                 return string.Join(";", GUILayout.Labels);
-            case "oponentes": return string.Join(",", GameObject.Find("RobotVS").GetComponent<RobotVS>().Oponentes.Select(o => o.jugadorOponente.nick).Distinct());
+            case "oponentes": return string.Join(",", GameObject.Find("RobotVS").GetComponent<RobotVS>().Oponentes.Select(o => o.jugadorOponente.nick).OrderBy(n => n));
+            case "sala": return gm.photonServer.conectadoASala.ToString();
             case "idPhoton": return PhotonNetwork.player.ID.ToString();
         }
         throw new ArgumentException(que);
@@ -111,7 +112,8 @@ public static class Cliente
                 go.AddComponent<RobotVS>();
                 var vista = go.GetComponent<PhotonView>();
                 vista.viewID = 900;
-                vista.ownerId = PhotonNetwork.playerList.Min(p => p.ID);
+                // The owner's Photon id, or the room's first player's.
+                vista.ownerId = arg != "" ? int.Parse(arg) : PhotonNetwork.playerList.Min(p => p.ID);
                 go.SetActive(true);
                 break;
         }
@@ -136,7 +138,7 @@ public class DosClientesTests : Mundo
     }
 
     readonly PhotonServer.Relay relay = new PhotonServer.Relay(0);
-    Copia a, b;
+    Copia a, b, c;
     string idA, idB;
     readonly string nickA = "Ana" + Guid.NewGuid().ToString("N")[..6], nickB = "Beto" + Guid.NewGuid().ToString("N")[..6];
 
@@ -162,7 +164,7 @@ public class DosClientesTests : Mundo
         var fin = DateTime.Now.AddSeconds(segundos);
         while (DateTime.Now < fin)
         {
-            a.Llamar("Frame"); b.Llamar("Frame");
+            foreach (var cliente in new[] { a, b, c }) cliente?.Llamar("Frame");
             if (condicion != null && condicion()) return;
             Thread.Sleep(30);
         }
@@ -253,13 +255,30 @@ public class DosClientesTests : Mundo
     [Fact]
     public void Matchmaking_SalirAlMenuDejaLaSala()
     {
-        foreach (var d in new[] { "a", "b" }) Directory.CreateDirectory(Path.Combine(carpeta, d));
+        foreach (var d in new[] { "a", "b", "c" }) Directory.CreateDirectory(Path.Combine(carpeta, d));
         EnLaSala();
-        b.Hacer("menu");
-        Ambos(() => a.Leer("jugadores") == nickA, 10);
-        Assert.Equal("MainMenu", b.Leer("nivel"));
-        Assert.Equal("False|False", b.Leer("conectado"));
-        Assert.Equal("True|True", a.Leer("conectado"));
+        string primero = Math.Min(int.Parse(a.Leer("idPhoton")), int.Parse(b.Leer("idPhoton"))).ToString();
+        var (sale, nickSale, queda) = a.Leer("idPhoton") == primero ? (a, nickA, b) : (b, nickB, a);
+
+        // Job 11: a player who comes later hears from the RobotVS copies; those already in the
+        // room get no repeated entry.
+        a.Hacer("robotvs"); b.Hacer("robotvs");
+        Ambos(() => a.Leer("oponentes") == nickSale && b.Leer("oponentes") == nickSale, 5);
+        c = new Copia();
+        c.Llamar("Iniciar", Path.Combine(carpeta, "c"), relay.Port, "idC", "Ciro", "Lighter", "Donk");
+        c.Hacer("robotvs", primero);
+        Ambos(() => c.Leer("oponentes") == string.Join(",", new[] { nickA, nickB }.OrderBy(n => n)), 15);
+        Ambos(null, 1);
+        Assert.Equal(nickSale, a.Leer("oponentes"));
+        Assert.Equal(nickSale, b.Leer("oponentes"));
+
+        // The room's first player, its master client, goes back to the menu and leaves the room.
+        sale.Hacer("menu");
+        Ambos(() => !queda.Leer("jugadores").Contains(nickSale), 10);
+        Assert.Equal("MainMenu", sale.Leer("nivel"));
+        Assert.Equal("False|False", sale.Leer("conectado"));
+        Assert.Equal("False", sale.Leer("sala"));
+        Assert.Equal("True|True", queda.Leer("conectado"));
     }
 
     [Fact]

@@ -119,6 +119,13 @@ public class PhotonView : UnityEngine.MonoBehaviour
         if (local) EjecutarRPC(methodName, parameters);
     }
 
+    public void RPC(string methodName, PhotonPlayer targetPlayer, params object[] parameters)
+    {
+        if (targetPlayer.isLocal) EjecutarRPC(methodName, parameters);
+        else PhotonNetwork.Enviar(new JsonObject { ["op"] = "rpc", ["view"] = viewID, ["method"] = methodName,
+            ["master"] = false, ["to"] = targetPlayer.ID, ["args"] = PhotonNetwork.Codificar(parameters) });
+    }
+
     internal void EjecutarRPC(string metodo, object[] args)
     {
         foreach (var mb in GetComponents())

@@ -4,7 +4,7 @@
 //
 // Wire format: one JSON object a line, UTF-8, over TCP, with an "op" field.
 //   client -> relay: join {mode: joinorcreate|create|join|random, room, max, name}; leave;
-//     inst {prefab, view, owner, pos, rot}; destroy {view}; rpc {view, method, master, args};
+//     inst {prefab, view, owner, pos, rot}; destroy {view}; rpc {view, method, master, to?, args};
 //     ser {view, values}; master {actor}.
 //   relay -> client: joined {room, actor, master, max, created, players:[{actor,name}], cache:[inst…]};
 //     joinfailed {mode, code, msg}; playerjoined {actor, name}; playerleft {actor, master};
@@ -103,6 +103,7 @@ namespace PhotonServer
                     return;
                 case "rpc":
                     if ((bool)m["master"]) { foreach (var j in s.jugadores.Where(j => j.actor == s.master)) Mandar(j, m); return; }
+                    if (m["to"] != null) { foreach (var j in s.jugadores.Where(j => j.actor == (int)m["to"])) Mandar(j, m); return; }
                     break;
             }
             foreach (var j in s.jugadores) if (j != c) Mandar(j, (JsonObject)m.DeepClone());
